@@ -1,0 +1,64 @@
+using Main.Managers.UiManager;
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace ir.mirenor.appche2.CreditGuide
+{
+    public class Builder : MonoBehaviour
+    {
+        public static Builder creditGuideBuilder;
+
+        private RectTransform creditGuideRightRectTransform;
+
+        private RectTransform bgRectTransform;
+
+        private RectTransform dialogRectTransform;
+
+        private RectTransform conRectTransform;
+
+        public Action<object> Result;
+
+        /// <summary>
+        /// Takes over the static instance, so the newest dialog is the one the confirm button
+        /// closes.
+        /// </summary>
+        private void Start()
+        {
+            creditGuideBuilder = this;
+            creditGuideRightRectTransform = GetComponent<RectTransform>();
+            bgRectTransform = creditGuideRightRectTransform.Find("Bg").GetComponent<RectTransform>();
+            dialogRectTransform = creditGuideRightRectTransform.Find("Dialog").GetComponent<RectTransform>();
+            // Child names must match the prefab exactly; a missing one makes Find return null.
+            conRectTransform = dialogRectTransform.Find("Footer/Confirm").GetComponent<RectTransform>();
+
+            conRectTransform.gameObject.AddComponent<ConfimClick>();
+
+            build();
+        }
+
+        public void build()
+        {
+            // The background only grows, so at a scale of 1 or below it stays at its own size.
+            if (ScreenManager.pageScale > 1)
+            {
+                bgRectTransform.localScale = new Vector3(ScreenManager.pageScale, ScreenManager.pageScale, 1);
+            }
+
+            ScreenManager.changeAnchors(dialogRectTransform, ScreenManager.ReadyPoints.CENTER_MIDDLE, ScreenManager.ReadyPoints.CENTER_MIDDLE);
+            ScreenManager.changePivot(dialogRectTransform, ScreenManager.ReadyPoints.CENTER_MIDDLE);
+
+            // The dialog always scales, shrinking too; with a scale of 0.8 it is drawn at 80%.
+            dialogRectTransform.localScale = new Vector3(ScreenManager.pageScale, ScreenManager.pageScale, 1);
+            creditGuideRightRectTransform.sizeDelta = new Vector2(ScreenManager.pageWidth, ScreenManager.pageHeight);
+        }
+
+        public void onConfirmClick()
+        {
+            // Result must be set before confirm is touched, or this throws and the dialog stays.
+            Result(null);
+            Destroy(gameObject);
+        }
+
+    }
+}

@@ -1,0 +1,10 @@
+namespace ir.mirenor.appche2.Editors.Options
+{
+    /// <summary>
+    /// ImageManager holds no state or behaviour.
+    /// </summary>
+    public class ImageManager {
+    
+        public ImageManager(){}
+    }
+}

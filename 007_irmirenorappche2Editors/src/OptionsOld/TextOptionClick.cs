@@ -1,0 +1,25 @@
+using ir.mirenor.appche2.Main.Managers.UiManager;
+using UnityEngine;
+
+namespace ir.mirenor.appche2.Editors.OptionsOld
+{
+    /// <summary>
+    /// Touch target that forwards a lift on its node to the text panel with its TextClickType.
+    /// </summary>
+    public class TextOptionClick : TouchBehaviour
+    {
+        public TextOpenManager.TextClickType textClickType;
+
+        private void Start()
+        {
+            // Set before base.Start so the base class starts in touch-up mode.
+            touchMode = TouchMode.ON_TOUCH_UP;
+            base.Start();
+        }
+
+        public override void onTouchUp(Vector2 touchPoint)
+        {
+            Builder.editorsBuilder.optionsManager.textOpenManager.onTextOpenClick(textClickType);
+        }
+    }
+}

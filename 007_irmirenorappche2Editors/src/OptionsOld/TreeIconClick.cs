@@ -1,0 +1,22 @@
+using ir.mirenor.appche2.Main.Managers.AppcheManager;
+using ir.mirenor.appche2.Main.Managers.UiManager;
+using UnityEngine;
+namespace ir.mirenor.appche2.Editors.OptionsOld {
+public class TreeIconClick : TouchBehaviour
+{
+    public GameObject pageRoot;
+
+    // Start is called before the first frame update
+    void Start()
+    {       
+        touchMode = TouchMode.Test1;
+        // touchMode is set before base.Start so the base setup sees it.
+        base.Start();
+    }
+
+    public override void onTouchUp(Vector2 touchPoint){ 
+        // The tree page is opened with no result callback.
+        PagesManager.showRootPage("ir.mirenor.appche2.Tree",pageRoot,null);
+    }
+}
+}

@@ -1,0 +1,31 @@
+using System;
+using ir.mirenor.appche2.Main.Managers.AppcheManager;
+using ir.mirenor.appche2.Main.Managers.UiManager;
+using UnityEngine;
+
+namespace ir.mirenor.appche2.Editors
+{
+    public class ThreeDotClick : TouchBehaviour
+    {
+        /// <summary>
+        /// onSettingsResult and pageGameObject are passed unchanged to showRootPage; either may be
+        /// unassigned.
+        /// </summary>
+        public Action<dynamic> onSettingsResult;
+        public GameObject pageGameObject;
+
+        // Start is called before the first frame update
+        void Start()
+        {
+            touchMode = TouchMode.Test1;
+            // touchMode is set before base.Start so the base setup sees it.
+            base.Start();
+        }
+
+        public override void onTouchUp(Vector2 touchPoint)
+        {
+            PagesManager.showRootPage("ir.mirenor.appche2.Settings", pageGameObject, onSettingsResult);
+        }
+    
+    }
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+using Newtonsoft.Json.Linq;
+using UnityEngine.UI;
+
+/// <summary>
+/// Has no behaviour: both Unity callbacks are empty.
+/// </summary>
+public class TreeManager : MonoBehaviour {
+
+
+    // Use this for initialization
+    void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+}

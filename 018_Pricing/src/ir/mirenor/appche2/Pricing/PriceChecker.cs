@@ -1,0 +1,10 @@
+namespace ir.mirenor.appche2.Pricing
+{
+    /// <summary>
+    /// No members; nothing in the dialog uses this class.
+    /// </summary>
+    public class PriceChecker 
+    {
+        
+    }
+}
