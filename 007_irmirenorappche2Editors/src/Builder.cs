@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
-using ComponentsListener;
+using static Main.Managers.UiManager.ComponentsListener;
 using UnityEngine;
 using Main.Managers.AppcheManager;
 using Main.Managers.ProjectsManager;
@@ -64,7 +64,7 @@ namespace ir.mirenor.appche2.Editors
         public void Init()
         {
             broadcastReceivers.Clear();
-            ComponentsListener.ComponentsListener.init();
+            ComponentsListener.init();
             initEditor();
             editorsBuilder = this;
             editorGameObject = PagesManager.rootGameObject.transform.Find("Editor_").gameObject;

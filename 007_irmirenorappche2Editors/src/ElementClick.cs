@@ -1,8 +1,7 @@
 using System.ComponentModel;
-using Main.Managers;
+using AppcheManager = Main.Managers.AppcheManager;
 using Main.Managers.UiManager;
 using UnityEngine;
-using UnityEngine.EventSystems;
 
 namespace ir.mirenor.appche2.Editors
 {

@@ -1,4 +1,4 @@
-using Main.Managers;
+using AppcheManager = Main.Managers.AppcheManager;
 using Main.Managers.UiManager;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,5 +1,5 @@
 using System.ComponentModel;
-using Main.Managers;
+using AppcheManager = Main.Managers.AppcheManager;
 using Main.Managers.UiManager;
 using UnityEngine;
 
@@ -25,22 +25,22 @@ namespace ir.mirenor.appche2.Editors
         public override void onTouchUpLong()
         {
             // Add to the existing selection list if there is one
-            if (AppcheManager.DataManager.appcheData.editor.page.current.selections.GetType()==typeof(BindingList<GameObject>)) 
+            if (AppcheManager.DataManager.appcheData.editor.current.page.selections.GetType()==typeof(BindingList<GameObject>)) 
             {
                 // The BindingList constructor wraps the existing list rather than copying it, so
                 // the Add below also lands in the current selection list; assigning the new
                 // wrapper back replaces the stored reference.
-                BindingList<GameObject> selections = new BindingList<GameObject>(AppcheManager.DataManager.appcheData.editor.page.current.selections);
+                BindingList<GameObject> selections = new BindingList<GameObject>(AppcheManager.DataManager.appcheData.editor.current.page.selections);
                 // There is no duplicate check, so long-pressing the same element again adds it a
                 // second time.
                 selections.Add(gameObject); // Add new element to selection list 
-                AppcheManager.DataManager.appcheData.editor.page.current.selections = selections;
+                AppcheManager.DataManager.appcheData.editor.current.page.selections = selections;
             }
             else 
             {
                 BindingList<GameObject> selections = new BindingList<GameObject>(); // New selection list 
                 selections.Add(gameObject); // Add element to selection list 
-                AppcheManager.DataManager.appcheData.editor.page.current.selections = selections;
+                AppcheManager.DataManager.appcheData.editor.current.page.selections = selections;
             }
         }
     }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Newtonsoft.Json.Linq;
-using UnityEngine.UI;
 
 /// <summary>
 /// Has no behaviour: both Unity callbacks are empty.

@@ -2,7 +2,6 @@ using Main.Managers.AppcheManager;
 using Main.Managers.UiManager;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using ir.mirenor.appche2.Home;
 
 namespace ir.mirenor.appche2.Home

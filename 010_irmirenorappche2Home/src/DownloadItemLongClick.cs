@@ -1,14 +1,10 @@
 using Main.Managers.AppcheManager;
-using Main.Managers.AppcheManager.Managers.PagesManager;
-using Main.Managers.LeitnerManager;
-using Main.Managers.ServerManager;
 using Main.Managers.UiManager;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.IO;
 using UnityEngine;
 using UnityEngine.Networking;
-using UnityEngine.UI;
 
 namespace ir.mirenor.appche2.Home
 {

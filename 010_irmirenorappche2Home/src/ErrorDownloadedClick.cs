@@ -1,6 +1,4 @@
 using Main.Managers.AppcheManager;
-using Main.Managers.AppcheManager.Managers.SoundManager;
-using Main.Managers.SoundManager;
 using Main.Managers.UiManager;
 using UnityEngine;
 

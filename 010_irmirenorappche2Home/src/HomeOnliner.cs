@@ -1,13 +1,10 @@
 using Main.Managers.AppcheManager;
-using Main.Managers.SoundManager;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using TMPro;
 using StreamingAsset.Unity.Main.Src.Managers.ServerManager;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.Networking;
-using UnityEngine.UI;
 
 namespace ir.mirenor.appche2.Home
 {

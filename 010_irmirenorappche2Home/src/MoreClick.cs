@@ -1,6 +1,4 @@
 using Main.Managers.AppcheManager;
-using Main.Managers.AppcheManager.Managers.PagesManager;
-using Main.Managers.SoundManager;
 using Main.Managers.UiManager;
 using Newtonsoft.Json.Linq;
 using UnityEngine;

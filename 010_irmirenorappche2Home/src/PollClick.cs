@@ -1,5 +1,4 @@
 using Main.Managers.AppcheManager;
-using Main.Managers.SoundManager;
 using Main.Managers.UiManager;
 using UnityEngine;
 

@@ -3,7 +3,6 @@ using Main.Managers.UiManager;
 using UnityEngine;
 using Random=UnityEngine.Random;
 using TMPro;
-using UnityEngine.UI;
 using Newtonsoft.Json.Linq;
 using Main.Managers.AppcheManager;
 using StreamingAsset.Unity.Main.Src.Managers.ServerManager;

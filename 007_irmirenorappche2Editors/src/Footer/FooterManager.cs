@@ -1,6 +1,4 @@
 using UnityEngine;
-using UnityEngine.Device;
-using UnityEngine.UI;
 
 namespace ir.mirenor.appche2.Editors.Footer
 {

@@ -1,8 +1,7 @@
-using ir.mirenor.appche2.Main.Managers.AppcheManager;
+using Main.Managers.AppcheManager;
 using RTLTMPro;
 using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace ir.mirenor.appche2.Editors.Header
 {

@@ -1,6 +1,4 @@
-using ir.mirenor.appche2.Main.Components;
-using ir.mirenor.appche2.Main.Managers.AppcheManager;
-using SimpleJSON;
+using Main.Managers.AppcheManager;
 using TMPro;
 using UnityEngine;
 

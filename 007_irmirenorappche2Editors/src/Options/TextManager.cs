@@ -1,4 +1,3 @@
-using SimpleJSON;
 using TMPro;
 using UnityEngine;
 

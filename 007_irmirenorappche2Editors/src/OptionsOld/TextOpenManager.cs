@@ -1,7 +1,7 @@
-using ir.mirenor.appche2.Main.Managers.AppcheManager;
-using ir.mirenor.appche2.Main.Managers.PlatformManager;
-using ir.mirenor.appche2.Main.Managers.ProjectsManager.Converter;
-using ir.mirenor.appche2.Main.Managers.UiManager;
+using Main.Managers.AppcheManager;
+using Main.Managers.PlatformManager;
+using Main.Managers.ProjectsManager.Converter;
+using Main.Managers.UiManager;
 using Newtonsoft.Json.Linq;
 using RTLTMPro;
 using TMPro;

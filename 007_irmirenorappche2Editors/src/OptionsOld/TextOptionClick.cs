@@ -1,4 +1,4 @@
-using ir.mirenor.appche2.Main.Managers.UiManager;
+using Main.Managers.UiManager;
 using UnityEngine;
 
 namespace ir.mirenor.appche2.Editors.OptionsOld

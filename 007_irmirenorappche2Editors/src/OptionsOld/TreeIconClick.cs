@@ -1,5 +1,5 @@
-using ir.mirenor.appche2.Main.Managers.AppcheManager;
-using ir.mirenor.appche2.Main.Managers.UiManager;
+using Main.Managers.AppcheManager;
+using Main.Managers.UiManager;
 using UnityEngine;
 namespace ir.mirenor.appche2.Editors.OptionsOld {
 public class TreeIconClick : TouchBehaviour

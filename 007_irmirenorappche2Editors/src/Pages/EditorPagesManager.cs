@@ -1,11 +1,11 @@
-using ir.mirenor.appche2.Main.Managers.AppcheManager;
-using ir.mirenor.appche2.Main.Managers.PlatformManager;
-using ir.mirenor.appche2.Main.Managers.ProjectsManager;
-using ir.mirenor.appche2.Main.Managers.ProjectsManager.Converter;
-using ir.mirenor.appche2.Main.Managers.UiManager;
+using Main.Managers.AppcheManager;
+using Main.Managers.PlatformManager;
+using Main.Managers.ProjectsManager;
+using Main.Managers.ProjectsManager.Converter;
+using Main.Managers.UiManager;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using Page = ir.mirenor.appche2.Main.Managers.ProjectsManager.Page;
+using Page = Main.Managers.ProjectsManager.Page;
 
 namespace ir.mirenor.appche2.Editors.Pages
 {

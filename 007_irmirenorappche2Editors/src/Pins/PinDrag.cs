@@ -1,5 +1,5 @@
 using System;
-using ir.mirenor.appche2.Main.Managers.UiManager;
+using Main.Managers.UiManager;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Quaternion = UnityEngine.Quaternion;

@@ -2,6 +2,7 @@ using UnityEngine;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 using ir.mirenor.appche2.Editors;
+using Main.Managers.UiManager;
 
 namespace ir.mirenor.appche2.Editors.Save
 {

@@ -11,7 +11,7 @@ namespace Main.Managers.AppcheManager
     /// </summary>
     public class DataManager
     {
-        public static object appcheData = new ExpandoObject();
+        public static dynamic appcheData = new ExpandoObject();
         public static Dictionary<string, List<Action<object, PropertyChangedEventArgs>>> listeners = new Dictionary<string, List<Action<object, PropertyChangedEventArgs>>>();
         public static Dictionary<string, List<string>> listenerTypes = new Dictionary<string, List<string>>();
 
@@ -20,7 +20,7 @@ namespace Main.Managers.AppcheManager
         /// nodes along it. Only newly created nodes get a change handler, so nodes added to
         /// appcheData by other means do not notify.
         /// </summary>
-        public static void listen(string dataPath, Action<object, PropertyChangedEventArgs> change, string type)
+        public static void listen(string dataPath, Action<object, PropertyChangedEventArgs> change, string type = null)
         {
             if (!listeners.ContainsKey(dataPath))
             {
@@ -36,8 +36,8 @@ namespace Main.Managers.AppcheManager
             string path = string.Empty;
             for (int i = 0; i < paths.Length; i++)
             {
-                // The path gets a leading slash, so "a/b" yields "/a" then "/a/b", while the
-                // listener keys have no leading slash.
+                // The path gets a leading slash, so "a/b" yields "/a" then "/a/b"; onPropertyChange
+                // compares it with the listener keys without that slash.
                 path += '/' + paths[i];
                 IDictionary<string, object> parent = field as IDictionary<string, object>;
                 if (parent.ContainsKey(paths[i]))
@@ -76,7 +76,7 @@ namespace Main.Managers.AppcheManager
         /// </summary>
         public static void onPropertyChange(object sender, PropertyChangedEventArgs e, string dataPath)
         {
-            dataPath += '/' + e.PropertyName;
+            dataPath = (dataPath + '/' + e.PropertyName).TrimStart('/');
 
             foreach (var key in listeners.Keys)
             {
@@ -84,7 +84,7 @@ namespace Main.Managers.AppcheManager
 
                 foreach (var listener in value)
                 {
-                    var propertyName = key;
+                    var propertyName = key.TrimStart('/');
                     // The test is a plain string prefix, so the key "ab" also matches the changed
                     // path "a".
                     if (propertyName.StartsWith(dataPath))

@@ -96,7 +96,7 @@ namespace Main.Managers.AppcheManager
         /// <summary>
         /// An unknown pageId throws KeyNotFoundException from the dictionary lookup.
         /// </summary>
-        public static Page showRootPage(string pageId, object data, Action<object> result)
+        public static Page showRootPage(string pageId, object data, Action<object> result = null)
         {
             var page = buildPage(idToPathPage[pageId], null);
             startPage(page, ResPaths.UNITY_PATH() + idToPathPage[pageId], data, result, false);
@@ -243,7 +243,7 @@ namespace Main.Managers.AppcheManager
         /// In the Windows editor, non-plugin builders are found by type name in the loaded
         /// assemblies. Elsewhere they come from Dist/&lt;Package&gt;.dll under the page path.
         /// </summary>
-        public static void startPage(Page page, string pagePath, object data, object result, bool isPlugin)
+        public static void startPage(Page page, string pagePath, object data = null, object result = null, bool isPlugin = true)
         {
             var packageName = page.Package + ".Builder";
             Debug.Log("page : " + pagePath);

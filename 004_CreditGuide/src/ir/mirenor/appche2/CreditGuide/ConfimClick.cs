@@ -1,6 +1,5 @@
 using Main.Managers.UiManager;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace ir.mirenor.appche2.CreditGuide
 {

@@ -1,7 +1,6 @@
 using Main.Managers.UiManager;
 using System;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace ir.mirenor.appche2.CreditGuide
 {

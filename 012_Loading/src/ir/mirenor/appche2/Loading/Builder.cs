@@ -4,7 +4,6 @@ using UnityEngine;
 using Main.Managers.UiManager;
 using Main.Managers.AppcheManager;
  using System;
-using Main.Managers.StorageManager;
 
 namespace ir.mirenor.appche2.Loading
 {

@@ -1,9 +1,7 @@
 using Main.Managers.AppcheManager;
-using Main.Managers.ProjectsManager.Jsons;
 using Newtonsoft.Json.Linq;
 using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace Main.Managers.ProjectsManager.Converter
 {

@@ -1,7 +1,8 @@
 namespace StreamingAsset.Unity.Main.Src.Managers.ServerManager
 {
     public class ServerConfig {
-        public static string SERVER_MAIN_ROOT = "https://server.example/";
+        // The setting APPCHE_SERVER_ROOT, where it is set, points the app at another server.
+        public static string SERVER_MAIN_ROOT = System.Environment.GetEnvironmentVariable("APPCHE_SERVER_ROOT") ?? "https://server.example/";
         public static string SERVER_LOCAL_ROOT = "http://"+"127.0.0.1";
         
         /// <summary>

@@ -1,13 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
-using Main.Managers.ProjectsManager.Bits;
-using Main.Managers.ProjectsManager.Jsons;
 using Newtonsoft.Json.Linq;
 using StreamingAsset.Unity.Main.Src.Managers.FinanceManager;
 using UnityEngine;
 using UnityEngine.Networking;
-using UnityEngine.UI;
-using Boo.Lang;
 using Main.Managers.PlatformManager;
 using Main.Managers.ProjectsManager;
 using Newtonsoft.Json;
@@ -36,7 +32,7 @@ namespace StreamingAsset.Unity.Main.Src.Managers.ServerManager
             StartCoroutine(HandleApiRequest(componentPath,  requestData,  onInit,  onError,onResult));
         }
         
-        public void requestFileHttp(string imageRelativePath, System.Action<UnityWebRequest> onInit, System.Action<string,string> onError, System.Action<DownloadHandler> onResult,System.Action<float> onProgress) {
+        public void requestFileHttp(string imageRelativePath, System.Action<UnityWebRequest> onInit, System.Action<string,string> onError, System.Action<DownloadHandler> onResult,System.Action<float> onProgress = null) {
             StartCoroutine(HandleFileRequest(imageRelativePath, onInit, onError, onResult,onProgress));
         }
         

@@ -1,9 +1,7 @@
 using System.IO;
 using System.Security.Cryptography;
-using Main.Managers.ProjectsManager.Jsons;
 using UnityEngine;
 using UnityEngine.Networking;
-using UnityEngine.UI;
 
 namespace StreamingAsset.Unity.Main.Src.Managers.ServerManager
 {

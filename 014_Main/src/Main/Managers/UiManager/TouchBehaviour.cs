@@ -1,0 +1,103 @@
+using UnityEngine;
+
+namespace Main.Managers.UiManager
+{
+    /// <summary>
+    /// Base of every touchable object: MouseManager sends it the raw touch and the mode decides
+    /// which of onTouchDown, onTouchMove, onTouchUp and onTouchUpLong the subclass hears.
+    /// </summary>
+    public class TouchBehaviour : MonoBehaviour
+    {
+        /// <summary>
+        /// MouseManager's six modes; the other names are the spellings the pages use.
+        /// </summary>
+        public enum TouchMode
+        {
+            Click, Block, LongClickTouch, HorizontalTouch, VerticalTouch, DragTouch,
+            CLICK = Click, UP = Click, TAP = Click, BUTTON = Click, TOUCH_UP = Click, UP_NO_DRAG = Click,
+            NORMAL = Click, ONCE = Click, FINISH = Click, ON_TOUCH_UP = Click, on_touch_up = Click, onUp = Click,
+            Test1 = Click, DOWN = Click, DOWN_OUTSISE = Click, onTouchDown = Click,
+            HOLD = LongClickTouch, LongTouch = LongClickTouch, on_touch_up_long = LongClickTouch,
+            pointMove = DragTouch, ON_TOUCH_MOVE = DragTouch
+        }
+
+        /// <summary>
+        /// A finger that travels further than this is a drag, not a click.
+        /// </summary>
+        public static float dragDistance = 20f;
+        public static float longClickSeconds = 0.5f;
+
+        public TouchMode touchMode;
+        private Vector2 downPoint;
+        private float downTime;
+        private bool isDragged;
+
+        public void Start()
+        {
+            if (GetComponent<BoxCollider2D>() == null)
+            {
+                ScreenManager.makeTouchable((RectTransform)transform);
+            }
+        }
+
+        public virtual void onTouchDown(Vector2 touchPoint)
+        {
+        }
+
+        public virtual void onTouchMove(Vector2 touchPoint)
+        {
+        }
+
+        public virtual void onTouchUp(Vector2 touchPoint)
+        {
+        }
+
+        public virtual void onTouchUpLong()
+        {
+        }
+
+        private bool isMoveMode()
+        {
+            return touchMode == TouchMode.DragTouch || touchMode == TouchMode.HorizontalTouch || touchMode == TouchMode.VerticalTouch;
+        }
+
+        public void onTouchDownBase(Vector2 touchPoint)
+        {
+            downPoint = touchPoint;
+            downTime = Time.time;
+            isDragged = false;
+            if (isMoveMode())
+            {
+                onTouchDown(touchPoint);
+            }
+        }
+
+        public void onTouchMoveBase(Vector2 touchPoint)
+        {
+            if ((touchPoint - downPoint).magnitude > dragDistance)
+            {
+                isDragged = true;
+            }
+            if (isMoveMode())
+            {
+                onTouchMove(touchPoint);
+            }
+        }
+
+        public void onTouchUpBase(Vector2 touchPoint)
+        {
+            if (isMoveMode())
+            {
+                onTouchUp(touchPoint);
+            }
+            else if (touchMode == TouchMode.Click && !isDragged)
+            {
+                onTouchUp(touchPoint);
+            }
+            else if (touchMode == TouchMode.LongClickTouch && !isDragged && Time.time - downTime >= longClickSeconds)
+            {
+                onTouchUpLong();
+            }
+        }
+    }
+}
