@@ -23,7 +23,11 @@ namespace Tests
             Directory.CreateDirectory(Path.Combine(External, "Plugins"));
         }
 
-        public Session Run(string script, string size = null, string server = null)
+        /// <summary>
+        /// Runs the script; with onPause, a line "pause" after a dump holds the rest back until the player has
+        /// printed that dump, then onPause runs (a test's own call while the app waits) and the rest goes on.
+        /// </summary>
+        public Session Run(string script, string size = null, string server = null, Action onPause = null)
         {
             var start = new ProcessStartInfo("dotnet") { WorkingDirectory = Folder, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
             start.ArgumentList.Add(Path.Combine(Root, "build/Player/Player.dll"));
@@ -31,9 +35,23 @@ namespace Tests
             start.Environment["APPCHE_SERVER_ROOT"] = server ?? "http://127.0.0.1:9/";
             using var process = Process.Start(start);
             var error = process.StandardError.ReadToEndAsync();
-            process.StandardInput.Write(script.Replace("; ", "\n") + "\nquit\n");
+            var parts = (script.Replace("; ", "\n") + "\nquit\n").Split("\npause\n", 2);
+            process.StandardInput.Write(parts[0] + "\n");
+            process.StandardInput.Flush();
+            Output = "";
+            if (parts.Length > 1)
+            {
+                for (int dumps = parts[0].Split('\n').Count(l => l == "dump"); dumps > 0;)
+                {
+                    var line = process.StandardOutput.ReadLine() ?? throw new Exception("the player ended before the pause");
+                    Output += line + "\n";
+                    if (line == "== dump") dumps--;
+                }
+                onPause();
+                process.StandardInput.Write(parts[1]);
+            }
             process.StandardInput.Close();
-            Output = process.StandardOutput.ReadToEndAsync().Result;
+            Output += process.StandardOutput.ReadToEndAsync().Result;
             Assert.True(process.WaitForExit(120000), "the player did not end");
             ExitCode = process.ExitCode;
             Output += error.Result;

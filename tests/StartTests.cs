@@ -51,7 +51,7 @@ namespace Tests
         }
 
         [Fact]
-        public void RetryIsAClickOnReleaseWithoutDragEvenAfterAHold()
+        public void RetryIsAClickOnlyOnAShortReleaseWithoutDrag()
         {
             // A server that closes every connection at once: each home request is one connection
             // and fails into the error view.
@@ -64,7 +64,7 @@ namespace Tests
             var server = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
             var session = new Session().Run($"wait 3; dump; drag 330 640 390 720; wait 1; tap {circle}; wait 1; hold 360 670; wait 1; dump", server: server);
             listener.Stop();
-            Assert.Equal(3, connections);
+            Assert.Equal(2, connections);
             Assert.Contains(session.Dump(), l => l.StartsWith(circle + " ["));
         }
 

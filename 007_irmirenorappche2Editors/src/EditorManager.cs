@@ -1,3 +1,4 @@
+using Main.Managers.UiManager;
 using UnityEngine;
 
 namespace ir.mirenor.appche2.Editors
@@ -11,9 +12,9 @@ namespace ir.mirenor.appche2.Editors
     }
 
     /// <summary>
-    /// A footer touch an earlier editor may have left on PageBars; the Builder removes it.
+    /// The touch on PageBars (ThreeDotClick): the Builder removes the one an earlier editor left there.
     /// </summary>
-    public class FooterTouch : MonoBehaviour
+    public class FooterTouch : TouchBehaviour
     {
     }
 

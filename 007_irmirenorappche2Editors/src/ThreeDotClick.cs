@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace ir.mirenor.appche2.Editors
 {
-    public class ThreeDotClick : TouchBehaviour
+    public class ThreeDotClick : FooterTouch
     {
         /// <summary>
         /// onSettingsResult and pageGameObject are passed unchanged to showRootPage; either may be

@@ -1,7 +1,7 @@
 // The player, standing in for Unity's player executable:
 //   dotnet Player.dll [--size WxH] [--data DIR] [SCRIPT]
 // It builds the start objects from Scene.json, adds TurnOn to the object "Main", then runs the commands of SCRIPT
-// or standard input (tap, drag, hold, pinch, back, type, gallery, wait, dump, quit), two frames after each.
+// or standard input (tap, drag, hold, pinch, back, type, gallery, page, wait, dump, quit), two frames after each.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -107,6 +107,11 @@ static class Player {
                 break;
             case "gallery":
                 PlayerLoopHost.GalleryPath = rest;
+                break;
+            case "page":
+                // Opens a root page as the app's code does, for one that only the phone's path reaches (Permission).
+                AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType("Main.Managers.AppcheManager.PagesManager")).First(t => t != null)
+                    .GetMethod("showRootPage", new[] { typeof(string) }).Invoke(null, new object[] { rest });
                 break;
             case "wait":
                 int frames = Math.Max(1, (int)Math.Round(F(parts[1]) * 60));

@@ -121,8 +121,10 @@ namespace UnityEngine {
             return new Vector3((l.x / (2 * h * aspect) + 0.5f) * Screen.width, (l.y / (2 * h) + 0.5f) * Screen.height, l.z);
         }
 
-        // Nothing is drawn: the target stays blank.
-        public void Render() { }
+        // Nothing is drawn: the target stays blank. It prints what it would draw of its own, the active objects
+        // it carries (a capture camera's watermark): "render Camera: CopyRight Pic".
+        public void Render() => Console.WriteLine("render " + gameObject.name + ":" +
+            string.Concat(gameObject.Tree().Skip(1).Where(g => g.activeInHierarchy).Select(g => " " + g.name)));
     }
 
     public sealed class BoxCollider2D : Component {
@@ -143,10 +145,11 @@ namespace UnityEngine {
 
     public static class Physics2D {
         // A point test (the project always casts with a zero direction): the active boxes on the masked
-        // layers that hold the point, front (most negative world z) first.
+        // layers that hold the point, front (most negative world z) first; at equal z the one drawn later
+        // (a child over its parent) first.
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance, int layerMask) =>
             PlayerLoopHost.All().Where(g => g.activeInHierarchy && (layerMask & (1 << g.layer)) != 0)
-                .SelectMany(g => g.comps.OfType<BoxCollider2D>()).Where(b => b.Holds(origin))
+                .SelectMany(g => g.comps.OfType<BoxCollider2D>()).Where(b => b.Holds(origin)).Reverse()
                 .OrderBy(b => b.transform.position.z).Select(b => new RaycastHit2D(b.transform)).ToArray();
     }
 
@@ -173,6 +176,7 @@ namespace UnityEngine {
                 g.AddComponent(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(n)).FirstOrDefault(t => t != null)
                     ?? throw new TypeLoadException("No type " + n));
             if (j["size"] is JArray s) ((RectTransform)g.tr).sizeDelta = new Vector2((float)s[0], (float)s[1]);
+            if (j["position"] is JArray p) ((RectTransform)g.tr).anchoredPosition = new Vector2((float)p[0], (float)p[1]);
             foreach (var c in j["children"] ?? new JArray()) Build((JObject)c).tr.SetParent(g.tr, false);
             return g;
         }

@@ -217,6 +217,8 @@ namespace UnityEngine {
         public void SetParent(Transform p) => SetParent(p, true);
 
         public void SetParent(Transform p, bool worldPositionStays) {
+            // As in Unity, an object can't become its own parent or its descendant's child.
+            for (var t = p; t != null; t = t.par) if (ReferenceEquals(t, this)) return;
             if (ReferenceEquals(p, par)) return;
             Vector3 wp = position, ws = lossyScale;
             Quaternion wr = rotation;

@@ -35,6 +35,8 @@ namespace ir.mirenor.appche2.Editors.OptionsOld
         {
             var panel = transform.Find(name);
             panel.Find("Close").gameObject.AddComponent<CloseItemClick>().optionType = optionType;
+            // Taps on the panel stop there and do not reach the page items behind it.
+            panel.gameObject.AddComponent<BgBlocker>();
             panel.gameObject.SetActive(false);
             return panel.gameObject;
         }
@@ -58,6 +60,14 @@ namespace ir.mirenor.appche2.Editors.OptionsOld
         public void closeItemClick(OptionType optionType)
         {
             (optionType == OptionType.TEXT ? textOpenManager.gameObject : imageOpenManager.gameObject).SetActive(false);
+        }
+
+        /// <summary>
+        /// Leaving the editor hides its frame; the panels go with the page they served.
+        /// </summary>
+        private void OnDisable()
+        {
+            Destroy(gameObject);
         }
 
         private void OnDestroy()

@@ -35,7 +35,9 @@ namespace Main.Managers.AppcheManager
 
         public static Assembly readSrc(string path) {
             try {
-                return Assembly.LoadFile(path);
+                // LoadFile takes only an absolute path; a project's page path is relative where
+                // EXTERNAL_PATH is (the player's working folder).
+                return Assembly.LoadFile(Path.GetFullPath(path));
             }catch (Exception e) {
                 Console.WriteLine(e);
                 throw;

@@ -4,7 +4,8 @@ namespace Main.Managers.UiManager
 {
     /// <summary>
     /// Base of every touchable object: MouseManager sends it the raw touch and the mode decides
-    /// which of onTouchDown, onTouchMove, onTouchUp and onTouchUpLong the subclass hears.
+    /// which of onTouchDown, onTouchMove, onTouchUp and onTouchUpLong the subclass hears. A click
+    /// is a short release without drag; a longer one is a long click.
     /// </summary>
     public class TouchBehaviour : MonoBehaviour
     {
@@ -90,7 +91,7 @@ namespace Main.Managers.UiManager
             {
                 onTouchUp(touchPoint);
             }
-            else if (touchMode == TouchMode.Click && !isDragged)
+            else if (touchMode == TouchMode.Click && !isDragged && Time.time - downTime < longClickSeconds)
             {
                 onTouchUp(touchPoint);
             }

@@ -58,8 +58,9 @@ namespace ir.mirenor.appche2.MorePlugins {
                 // The template folder is deleted recursively. Setting the flag first makes the
                 // page report a change when it closes, even if the deletion throws.
                 Directory.Delete(pluginDownloadJObject["pluginPath"].Value<string>(), true);
-                // The list reloads from the first page after the delete.
-                Builder.morePluginsBuilder.moreOnliner.loadMoreData(Builder.morePluginsBuilder.categoryId, 0);
+                // The list of downloaded templates is read again from disk after the delete.
+                Builder.morePluginsBuilder.showItems.clearHome();
+                Builder.morePluginsBuilder.showItems.show(Builder.morePluginsBuilder.showItems.getAllDownload());
             }
         }
     }

@@ -212,6 +212,8 @@ namespace ir.mirenor.appche2.MorePlugins {
             for(var i = 0; i < scrollContent.childCount; i++) {
                 GameObject.Destroy(scrollContent.GetChild(i).gameObject);
             }
+            count = 0;
+            contentHeight = 0;
         }
 
         public RectTransform getPluginItem(JObject pluginItemData, bool isDownloaded) {

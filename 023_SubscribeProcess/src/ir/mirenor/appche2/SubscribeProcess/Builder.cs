@@ -117,8 +117,8 @@ namespace ir.mirenor.appche2.SubscribeProcess
             // Stored so the purchase response can branch on the method chosen earlier.
             method = typeAction;
 
-            // The credit guide appears only while the "CreditGuide" preference key is absent; its
-            // result is ignored and credit is always used after it.
+            // The credit guide appears only while the "CreditGuide" preference key is absent, which
+            // it is until the guide is confirmed; its result is ignored and credit is used after it.
             if (typeAction.Equals("CREDIT") && !PlayerPrefs.HasKey("CreditGuide"))
             {
                 PagesManager.showRootPage("ir.mirenor.appche2.CreditGuide", null, onCreditResult);
@@ -130,6 +130,8 @@ namespace ir.mirenor.appche2.SubscribeProcess
 
         public void onCreditResult(object result)
         {
+            PlayerPrefs.SetInt("CreditGuide", 1);
+            PlayerPrefs.Save();
             prepareInvoice("CREDIT");
         }
 
