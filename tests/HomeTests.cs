@@ -130,7 +130,7 @@ namespace Tests
         {
             using var backend = new Backend();
             var session = new Session().Run(Start + "tap 360 320; wait 1; drag 600 320 100 320; tap 360 320; wait 1; wait 1; dump", server: backend.Url);
-            Assert.Contains("device: openLink https://www.mirenor.ir/appche\n", session.Output);
+            Assert.Contains("device: openLink https://example.com/news\n", session.Output);
             var more = session.Dump();
             Assert.Contains(more, l => l.StartsWith(More + "/Header/Title [") && l.EndsWith("text=\"Posters\""));
             Assert.Equal(4, Count(more, Items));

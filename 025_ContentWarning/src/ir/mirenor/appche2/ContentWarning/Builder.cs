@@ -1,6 +1,5 @@
 using Main.Managers.AppcheManager;
 using Main.Managers.UiManager;
-using TMPro;
 using UnityEngine;
 
 namespace ir.mirenor.appche2.ContentWarning
@@ -13,7 +12,6 @@ namespace ir.mirenor.appche2.ContentWarning
     {
         public static Builder contentWarningBuilder;
         private RectTransform contentWarningRectTransform, bgRectTransform, dialogRectTransform;
-        private TextMeshPro descTextMeshPro;
 
         private void Start()
         {
@@ -21,7 +19,6 @@ namespace ir.mirenor.appche2.ContentWarning
             contentWarningRectTransform = GetComponent<RectTransform>();
             bgRectTransform = contentWarningRectTransform.Find("Bg").GetComponent<RectTransform>();
             dialogRectTransform = contentWarningRectTransform.Find("Dialog").GetComponent<RectTransform>();
-            descTextMeshPro = dialogRectTransform.Find("Body/Desc").GetComponent<TextMeshPro>();
             dialogRectTransform.Find("Footer/Confirm").gameObject.AddComponent<ConfirmClick>();
 
             if (ScreenManager.pageScale > 1)
