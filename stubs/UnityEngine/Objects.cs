@@ -96,7 +96,6 @@ namespace UnityEngine {
 
         public Transform transform => tr;
         public GameObject gameObject => this;
-        public bool activeSelf => self;
         public bool activeInHierarchy => self && (tr.par == null || tr.par.go.activeInHierarchy);
         public bool active => activeInHierarchy;
 
@@ -306,8 +305,6 @@ namespace UnityEngine {
             PlayerLoopHost.Step(c);
             return c;
         }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-        public void StopAllCoroutines() { foreach (var c in routines) c.done = true; routines.Clear(); }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
