@@ -190,6 +190,19 @@ namespace Tests
         }
 
         [Fact]
+        public void SettingsExitSavesAndReturnsToProjects()
+        {
+            using var backend = new Backend();
+            var session = NewSession().Run(Create("Card") + $"; tap {Page}/Title; tap {Editing}Text/Field/Field/Field_~/InputCanvas/InputField; " +
+                "type X; tap Root/Editor_/PageBars; tap Root/Settings/Dialog/Exit; wait 1; dump", server: backend.Url);
+            var menu = session.Dump();
+            Assert.DoesNotContain(menu, l => l.StartsWith("Root/Settings") || l.StartsWith("Root/Editor_"));
+            Assert.Equal(0, Session.Rect(menu, "Root/Menu/Scroll/Content/Projects")[0]);
+            Assert.EndsWith("text=\"Card\"", Line(menu, Rows + "Item(Clone)/Texts/Title"));
+            Assert.Equal("Sample۱X", (string)SavedPage(Assert.Single(Projects(session)))["childs"][0]["text"]["text"]);
+        }
+
+        [Fact]
         public void BackClosesTheEditorsDialogsThenSavesAndReturnsToProjectsWhereBackQuits()
         {
             using var backend = new Backend();

@@ -409,6 +409,7 @@ namespace ir.mirenor.appche2.Editors
             }
             if (actionStr.Equals("EXIT"))
             {
+                exitEditor();
             }
             // Resets zoom to the fit scale and centres the page, as a finished pinch below the
             // floor does.

@@ -130,7 +130,8 @@ namespace ir.mirenor.appche2.Settings
 
         public void onExitClick()
         {
-
+            Result("EXIT");
+            Destroy(gameObject);
         }
 
 
