@@ -114,10 +114,14 @@ static class Player {
                     .GetMethod("showRootPage", new[] { typeof(string) }).Invoke(null, new object[] { rest });
                 break;
             case "wait":
+                // Before each frame, the requests in flight (also those an earlier answer started) may finish,
+                // within those seconds of real time in all.
                 int frames = Math.Max(1, (int)Math.Round(F(parts[1]) * 60));
-                Frames(frames - 1);
-                PlayerLoopHost.WaitForRequests(10000);
-                Frames(1);
+                var end = DateTime.UtcNow.AddSeconds(F(parts[1]));
+                for (int i = 0; i < frames; i++) {
+                    PlayerLoopHost.WaitForRequests((int)Math.Max(0, (end - DateTime.UtcNow).TotalMilliseconds));
+                    Frames(1);
+                }
                 break;
             case "dump":
                 Console.WriteLine("== dump");
