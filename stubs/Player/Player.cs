@@ -118,7 +118,7 @@ static class Player {
                 // within those seconds of real time in all.
                 int frames = Math.Max(1, (int)Math.Round(F(parts[1]) * 60));
                 var end = DateTime.UtcNow.AddSeconds(F(parts[1]));
-                for (int i = 0; i < frames; i++) {
+                for (int i = 0; i < frames && !PlayerLoopHost.Quit; i++) {
                     PlayerLoopHost.WaitForRequests((int)Math.Max(0, (end - DateTime.UtcNow).TotalMilliseconds));
                     Frames(1);
                 }
