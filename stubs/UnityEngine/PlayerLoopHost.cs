@@ -37,8 +37,8 @@ namespace UnityEngine {
         public static void SetTouches(params Vector2[] positions) => Input.touchList = positions.Select(p => new Touch { position = p }).ToArray();
         public static void SetKey(KeyCode key, bool pressed) { if (pressed) Input.keys.Add(key); else Input.keys.Remove(key); }
 
-        // Waits (real time) until the web requests sent so far have finished; false on timeout.
-        public static bool WaitForRequests(int milliseconds) => Task.WaitAll(requests.Select(r => r.task).ToArray(), milliseconds);
+        // Waits (real time) until the web requests sent so far have finished, or until the milliseconds have passed.
+        public static void WaitForRequests(int milliseconds) => Task.WaitAll(requests.Select(r => r.task).ToArray(), milliseconds);
 
         // Builds the object trees of a JSON file (an array of trees, in the Resources.Load format) in the scene.
         public static GameObject[] LoadScene(string file) {
