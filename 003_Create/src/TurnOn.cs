@@ -26,9 +26,20 @@ private string appcheManagerPath = "/Main/Dist/ir.mirenor.appche2.Main.dll";
     
     public Assembly readSrc(string appPath)
     {
+        string path = UNITY_PATH() + appPath;
+        // On Android the path is a jar URL inside the APK, which LoadFile cannot open, so its
+        // bytes are read through WWW, as FilesManager.readText reads such paths.
+        if (path.StartsWith("jar:"))
+        {
+            WWW www = new WWW(path);
+            while (!www.isDone)
+            {
+            }
+            return Assembly.Load(www.bytes);
+        }
         // Assembly.LoadFile needs an absolute path, so the module path is appended to the platform
         // base; a null base leaves only the relative module path, which LoadFile rejects.
-        Assembly assembly = Assembly.LoadFile(UNITY_PATH() + appPath);
+        Assembly assembly = Assembly.LoadFile(path);
         return assembly;
     }
 

@@ -32,7 +32,18 @@ public class TurnOn : MonoBehaviour
 
     public System.Reflection.Assembly readSrc(string appPath)
     {
-        return System.Reflection.Assembly.LoadFile(UNITY_PATH() + appPath);
+        string path = UNITY_PATH() + appPath;
+        // On Android the path is a jar URL inside the APK, which LoadFile cannot open, so its
+        // bytes are read through WWW, as FilesManager.readText reads such paths.
+        if (path.StartsWith("jar:"))
+        {
+            WWW www = new WWW(path);
+            while (!www.isDone)
+            {
+            }
+            return System.Reflection.Assembly.Load(www.bytes);
+        }
+        return System.Reflection.Assembly.LoadFile(path);
     }
 
     #region UnityPath

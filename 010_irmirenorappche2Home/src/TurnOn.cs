@@ -30,7 +30,18 @@ public class TurnOn : MonoBehaviour
     /// </summary>
     public Assembly readSrc(string appPath)
     {
-        Assembly assembly = Assembly.LoadFile(UNITY_PATH() + appPath);
+        string path = UNITY_PATH() + appPath;
+        // On Android the path is a jar URL inside the APK, which LoadFile cannot open, so its
+        // bytes are read through WWW, as FilesManager.readText reads such paths.
+        if (path.StartsWith("jar:"))
+        {
+            WWW www = new WWW(path);
+            while (!www.isDone)
+            {
+            }
+            return Assembly.Load(www.bytes);
+        }
+        Assembly assembly = Assembly.LoadFile(path);
         return assembly;
     }
 

@@ -42,7 +42,18 @@ using Main;
 
         // The full path is the Unity folder plus the relative module path, so appPath must begin
         // with a slash.
-        return Assembly.LoadFile(UNITY_PATH() + appPath);
+        string path = UNITY_PATH() + appPath;
+        // On Android the path is a jar URL inside the APK, which LoadFile cannot open, so its
+        // bytes are read through WWW, as FilesManager.readText reads such paths.
+        if (path.StartsWith("jar:"))
+        {
+            WWW www = new WWW(path);
+            while (!www.isDone)
+            {
+            }
+            return Assembly.Load(www.bytes);
+        }
+        return Assembly.LoadFile(path);
     }
 
 

@@ -20,9 +20,18 @@ public class TurnOn : MonoBehaviour {
     }
 
     public Assembly readSrc(string appPath) {
+        string path = UNITY_PATH() + appPath;
+        // On Android the path is a jar URL inside the APK, which LoadFile cannot open, so its
+        // bytes are read through WWW, as FilesManager.readText reads such paths.
+        if (path.StartsWith("jar:")) {
+            WWW www = new WWW(path);
+            while (!www.isDone) {
+            }
+            return Assembly.Load(www.bytes);
+        }
         // Assembly.LoadFile needs an absolute path; UNITY_PATH returns null on other platforms,
         // giving just the relative module path.
-        return Assembly.LoadFile(UNITY_PATH() + appPath);
+        return Assembly.LoadFile(path);
     }
 
     public static string FILES_PATH() {

@@ -47,7 +47,18 @@ public class TurnOn : MonoBehaviour
 
         // The module path is the platform's Unity folder plus the relative path, e.g.
         // ".../StreamingAssets/Unity/Main/Dist/...".
-        return Assembly.LoadFile(UNITY_PATH()+appPath);
+        string path = UNITY_PATH() + appPath;
+        // On Android the path is a jar URL inside the APK, which LoadFile cannot open, so its
+        // bytes are read through WWW, as FilesManager.readText reads such paths.
+        if (path.StartsWith("jar:"))
+        {
+            WWW www = new WWW(path);
+            while (!www.isDone)
+            {
+            }
+            return Assembly.Load(www.bytes);
+        }
+        return Assembly.LoadFile(path);
     }
 
 

@@ -24,6 +24,14 @@ public class TurnOn : MonoBehaviour {
     /// </summary>
     public Assembly readSrc(string appPath) {
         string path = UNITY_PATH() + appPath;
+        // On Android the path is a jar URL inside the APK, which LoadFile cannot open, so its
+        // bytes are read through WWW, as FilesManager.readText reads such paths.
+        if (path.StartsWith("jar:")) {
+            WWW www = new WWW(path);
+            while (!www.isDone) {
+            }
+            return Assembly.Load(www.bytes);
+        }
         Assembly asm = Assembly.LoadFile(path);
         return asm;
     }

@@ -35,6 +35,14 @@ namespace Main.Managers.AppcheManager
 
         public static Assembly readSrc(string path) {
             try {
+                // A page inside an Android APK ("jar:") cannot be opened by LoadFile, so its bytes
+                // are read through WWW, as readText does.
+                if (path.StartsWith("jar:")) {
+                    WWW www = new WWW(path);
+                    while (!www.isDone) {
+                    }
+                    return Assembly.Load(www.bytes);
+                }
                 // LoadFile takes only an absolute path; a project's page path is relative where
                 // EXTERNAL_PATH is (the player's working folder).
                 return Assembly.LoadFile(Path.GetFullPath(path));
