@@ -45,11 +45,12 @@ namespace Tests
             readonly HttpClient client = new HttpClient();
             readonly string server, path;
             readonly Action<HttpListenerResponse> answer;
+            readonly int hit;
             int hits;
 
-            public Gate(string server, string path, Action<HttpListenerResponse> answer)
+            public Gate(string server, string path, Action<HttpListenerResponse> answer, int hit = 1)
             {
-                (this.server, this.path, this.answer) = (server, path, answer);
+                (this.server, this.path, this.answer, this.hit) = (server, path, answer, hit);
                 var free = new TcpListener(IPAddress.Loopback, 0);
                 free.Start();
                 Url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port;
@@ -61,7 +62,7 @@ namespace Tests
 
             async Task Pass(HttpListenerContext c)
             {
-                if (c.Request.RawUrl.EndsWith(path) && Interlocked.Increment(ref hits) == 1) { answer(c.Response); return; }
+                if (c.Request.RawUrl.EndsWith(path) && Interlocked.Increment(ref hits) == hit) { answer(c.Response); return; }
                 var request = new HttpRequestMessage(new HttpMethod(c.Request.HttpMethod), server + c.Request.RawUrl);
                 request.Headers.Host = c.Request.UserHostName;
                 if (c.Request.HasEntityBody)
@@ -158,6 +159,11 @@ namespace Tests
             var session = new Session().Run(Start + CardsMore + $"wait 1; dump; tap {More}/Progress/Error/Circle; wait 1; wait 1; dump", server: gate.Url);
             Assert.Contains(session.Dump(0), l => l.StartsWith(More + "/Progress/Error/Desc [") && l.Contains("SMR-31"));
             Assert.Equal(0, Count(session.Dump(1), More + "/Progress"));
+            Assert.Equal(4, Count(session.Dump(1), Items));
+            // A later page fails: the retry starts the list again, without the items already shown twice.
+            using var later = new Gate(backend.Url, "MoreData.php", Unavailable, 2);
+            session = new Session().Run(Start + CardsMore + $"wait 1; drag 360 1000 360 400; wait 1; dump; tap {More}/Progress/Error/Circle; wait 1; wait 1; dump", server: later.Url);
+            Assert.Contains(session.Dump(0), l => l.StartsWith(More + "/Progress/Error/Desc [") && l.Contains("SMR-31"));
             Assert.Equal(4, Count(session.Dump(1), Items));
         }
 

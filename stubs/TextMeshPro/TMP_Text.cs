@@ -30,6 +30,7 @@ namespace TMPro
         public bool enableWordWrapping = true;
         public TextOverflowModes overflowMode;
         public Color color = Color.white;
+        public bool enableVertexGradient;
         public VertexGradient colorGradient;
         public float lineSpacing;
 

@@ -272,6 +272,11 @@ namespace UnityEngine {
             }
         }
 
+        public Vector2 offsetMin {
+            get => ap - Vector2.Scale(sd, pv);
+            set { var d = value - offsetMin; sd -= d; ap += Vector2.Scale(d, new Vector2(1 - pv.x, 1 - pv.y)); }
+        }
+
         public Vector2 offsetMax {
             get => ap + Vector2.Scale(sd, new Vector2(1 - pv.x, 1 - pv.y));
             set { var d = value - offsetMax; sd += d; ap += Vector2.Scale(d, pv); }

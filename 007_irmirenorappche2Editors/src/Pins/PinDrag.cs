@@ -81,6 +81,7 @@ namespace ir.mirenor.appche2.Editors.Pins
             // Stretched anchors with zero offsets make the container fill the element.
             containerRectTransform.anchorMin = new Vector2(0, 0);
             containerRectTransform.anchorMax = new Vector2(1, 1);
+            containerRectTransform.offsetMin = new Vector2(0, 0);
             containerRectTransform.offsetMax = new Vector2(0, 0);
             containerRectTransform.localPosition =
                 new Vector3(0.0f, 0.0f, 0.0f);

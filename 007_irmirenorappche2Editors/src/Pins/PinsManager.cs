@@ -115,7 +115,7 @@ namespace ir.mirenor.appche2.Editors.Pins
                         case 0:
                             oppositeIndexs.Add(4);
                             PinRectTransform = UnityEngine.Object.Instantiate(topLeftCornerPinSample);
-                            addPinPoint(selectRectTransform, PinRectTransform, ScreenManager.ReadyPoints.Right);
+                            addPinPoint(selectRectTransform, PinRectTransform, ScreenManager.ReadyPoints.TopLeft);
                             break;
                         case 1:
                             oppositeIndexs.Add(5);
@@ -125,22 +125,22 @@ namespace ir.mirenor.appche2.Editors.Pins
                         case 2:
                             oppositeIndexs.Add(6);
                             PinRectTransform = UnityEngine.Object.Instantiate(topRightCornerPinSample);
-                            addPinPoint(selectRectTransform, PinRectTransform, ScreenManager.ReadyPoints.Left);
+                            addPinPoint(selectRectTransform, PinRectTransform, ScreenManager.ReadyPoints.TopRight);
                             break;
                         case 3:
                             oppositeIndexs.Add(7);
                             PinRectTransform = UnityEngine.Object.Instantiate(centerVerPinSample);
-                            addPinPoint(selectRectTransform, PinRectTransform, ScreenManager.ReadyPoints.Bottom);
+                            addPinPoint(selectRectTransform, PinRectTransform, ScreenManager.ReadyPoints.Right);
                             break;
                         case 4:
                             oppositeIndexs.Add(0);
                             PinRectTransform = UnityEngine.Object.Instantiate(bottomRightCornerPinSample);
-                            addPinPoint(selectRectTransform, PinRectTransform, ScreenManager.ReadyPoints.TopRight);
+                            addPinPoint(selectRectTransform, PinRectTransform, ScreenManager.ReadyPoints.BottomRight);
                             break;
                         case 5:
                             oppositeIndexs.Add(1);
                             PinRectTransform = UnityEngine.Object.Instantiate(centerHorPinSample);
-                            addPinPoint(selectRectTransform, PinRectTransform, ScreenManager.ReadyPoints.BottomRight);
+                            addPinPoint(selectRectTransform, PinRectTransform, ScreenManager.ReadyPoints.Bottom);
                             break;
                         case 6:
                             oppositeIndexs.Add(2);
@@ -150,7 +150,7 @@ namespace ir.mirenor.appche2.Editors.Pins
                         case 7:
                             oppositeIndexs.Add(3);
                             PinRectTransform = UnityEngine.Object.Instantiate(centerVerPinSample);
-                            addPinPoint(selectRectTransform, PinRectTransform, ScreenManager.ReadyPoints.Center);
+                            addPinPoint(selectRectTransform, PinRectTransform, ScreenManager.ReadyPoints.Left);
                             break;
                         case 8:
                             oppositeIndexs.Add(8);
@@ -169,10 +169,10 @@ namespace ir.mirenor.appche2.Editors.Pins
 
             }
             // Gives each handle's drag the anchor point of its opposite handle, looked up through
-            // the pairs recorded above.
-            for (int i = 0; i < 9 && i < currentPinsDrags.Count; i++)
+            // the pairs recorded above within the same element's nine handles.
+            for (int i = 0; i < currentPinsDrags.Count; i++)
             {
-                currentPinsDrags[i].OppositePinPoint = currentPinsDrags[oppositeIndexs[i]].PinPoint;
+                currentPinsDrags[i].OppositePinPoint = currentPinsDrags[i - i % 9 + oppositeIndexs[i]].PinPoint;
             }
         }
 

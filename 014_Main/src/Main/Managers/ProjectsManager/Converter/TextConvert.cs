@@ -183,8 +183,10 @@ public class TextConvert {
                 Color xbr;
                 ColorUtility.TryParseHtmlString(apchTextJson["color"]["BR"].Value<string>(),out xbr);
                 VertexGradient vertexGradient = new VertexGradient(xtl,xtr,xbl,xbr);
+                childTmp.enableVertexGradient = true;
                 childTmp.colorGradient = vertexGradient;
                 if (isInput) {
+                    childPlaceHolder.enableVertexGradient = true;
                     childPlaceHolder.colorGradient = vertexGradient;
                 }
             }

@@ -87,6 +87,8 @@ namespace ir.mirenor.appche2.MorePlugins {
         }
 
         public override void onTouchUp(Vector2 touchPoint) {
+            // The retry starts the list again from its first page, so the pages already shown go.
+            Builder.morePluginsBuilder.showItems.clearHome();
             Builder.morePluginsBuilder.moreOnliner.loadMoreData(Builder.morePluginsBuilder.categoryId, 0);
         }
     }

@@ -59,17 +59,22 @@ namespace StreamingAsset.Unity.Main.Src.Managers.ServerManager
                     onError.Invoke("SMR-12",wwwUserId.error);
                 }
                 else {
-                    string json = wwwUserId.downloadHandler.text;
-                    // Throws if the body is not JSON; the error callback is not reached in that
-                    // case.
-                    JObject userJson = JObject.Parse(json);
-                    if (userJson["status"].Value<string>().Equals("success")) {
-                        userReady = true;
-                        AccountManager.setUserId(userJson["userId"].Value<string>());
+                    try {
+                        string json = wwwUserId.downloadHandler.text;
+                        JObject userJson = JObject.Parse(json);
+                        if (userJson["status"].Value<string>().Equals("success")) {
+                            userReady = true;
+                            AccountManager.setUserId(userJson["userId"].Value<string>());
+                        }
+                        else {
+                            JObject errorJson = userJson["error"].Value<JObject>();
+                            onError.Invoke(errorJson["code"].Value<string>(),errorJson["msg"].Value<string>());
+                        }
                     }
-                    else {
-                        JObject errorJson = userJson["error"].Value<JObject>();
-                        onError.Invoke(errorJson["code"].Value<string>(),errorJson["msg"].Value<string>());
+                    catch (System.Exception exception) {
+                        // A reply that is not JSON or lacks its fields fails the registration too.
+                        userReady = false;
+                        onError.Invoke("SMR-12",exception.Message);
                     }
                 }
             }
