@@ -119,6 +119,7 @@ namespace ir.mirenor.appche2.Download
         public System.Action<object> Result;
 
         private UnityWebRequest www;
+        private UnityWebRequest shotWww;
         private bool done;
 
         void Start()
@@ -173,7 +174,7 @@ namespace ir.mirenor.appche2.Download
 
             onProgress(0f);
 
-            StreamingAsset.Unity.Main.Src.Managers.ServerManager.ServerManager._instance.requestFileHttp(this.inputData["shot"].Value<string>(), null, onSlideShowLoadImageError, onSlideShowLoadImageResult, null);
+            StreamingAsset.Unity.Main.Src.Managers.ServerManager.ServerManager._instance.requestFileHttp(this.inputData["shot"].Value<string>(), shot => this.shotWww = shot, onSlideShowLoadImageError, onSlideShowLoadImageResult, null);
                 
 
                 StreamingAsset.Unity.Main.Src.Managers.ServerManager.ServerManager._instance.requestFileHttp(this.inputData["download"].Value<string>(), this.onInit, this.onError, this.onResult, this.onProgress);
@@ -217,6 +218,11 @@ namespace ir.mirenor.appche2.Download
             if (this.www != null)
             {
                 this.www.Abort();
+            }
+
+            if (this.shotWww != null)
+            {
+                this.shotWww.Abort();
             }
 
             Destroy(this.gameObject);

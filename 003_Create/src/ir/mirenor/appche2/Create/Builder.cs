@@ -127,9 +127,13 @@ namespace ir.mirenor.appche2.Create
             // 1,700,000,000; the int cast overflows in 2038.
             int nowMillsecond = (int)(DateTime.UtcNow - epochStart).TotalSeconds;
 
-            // The folder name is that second count, so two projects created within the same second
-            // share one folder.
+            // The folder name is that second count, moved on past a folder already taken, so two
+            // projects created within the same second get a folder each.
             string projectPath = ResPaths.EXTERNAL_PATH() + "/Projects/" + nowMillsecond;
+            while (System.IO.Directory.Exists(projectPath))
+            {
+                projectPath = ResPaths.EXTERNAL_PATH() + "/Projects/" + ++nowMillsecond;
+            }
 
             var directoryInfo = new System.IO.DirectoryInfo(projectPath);
             directoryInfo.Create();
@@ -173,8 +177,7 @@ namespace ir.mirenor.appche2.Create
             foreach (System.IO.FileInfo file in files)
             {
                 string temppath = System.IO.Path.Combine(destDirName, file.Name);
-                // Copy fails with an exception if a file of the same name already exists, so a
-                // second create in the same second throws partway through.
+                // Copy fails with an exception if a file of the same name already exists.
                 file.CopyTo(temppath, false);
             }
 

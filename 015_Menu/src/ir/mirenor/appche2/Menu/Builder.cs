@@ -264,14 +264,13 @@ namespace ir.mirenor.appche2.Menu
             var currentAbsX = -currentX;
             var lineX = currentAbsX / pagerManager.movableWidth * lineMovableWidth;
             lineRectTransform.anchoredPosition = new Vector2(lineX, lineRectTransform.anchoredPosition.y);
-            // Progress within the current page assumes 720 wide pages; other widths make the
-            // underline width interpolate out of step.
-            var x = currentAbsX % 720;
+            // Progress within the current page; each page is one page width wide.
+            var x = currentAbsX % ScreenManager.pageWidth;
             var index = pagerManager.getIndex();
             // On the last page there is no next tab, so the underline width is left unchanged.
             if (index + 1 < tabLineWidths.Count)
             {
-                var w = tabLineWidths[index] + (tabLineWidths[index + 1] - tabLineWidths[index]) * x / 720;
+                var w = tabLineWidths[index] + (tabLineWidths[index + 1] - tabLineWidths[index]) * x / ScreenManager.pageWidth;
                 lineRectTransform.sizeDelta = new Vector2(w, lineRectTransform.sizeDelta.y);
                 lineSpriteRenderer.size = lineRectTransform.sizeDelta;
             }

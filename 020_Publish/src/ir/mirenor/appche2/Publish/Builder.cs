@@ -229,6 +229,7 @@ namespace ir.mirenor.appche2.Publish
             Destroy(captureContenGameObject);
 
             byte[] dataToSave = Image.EncodeToPNG();
+            Destroy(Image);
 
             string dir = ResPaths.EXTERNAL_PATH() + "/Export/Pic";
             string dataFile = dir + "/Page.png";
@@ -286,8 +287,9 @@ namespace ir.mirenor.appche2.Publish
             Image.Apply();
 
             RenderTexture.active = null;
-            // The render texture is detached but not released here.
+            // The render texture is detached, then destroyed once the pixels are read.
             camera.targetTexture = null;
+            Destroy(renderTexture);
 
             return Image;
         }

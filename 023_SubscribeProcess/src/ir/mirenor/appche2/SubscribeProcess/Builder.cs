@@ -111,6 +111,7 @@ namespace ir.mirenor.appche2.SubscribeProcess
             if (typeAction.Equals("CANCEL"))
             {
                 GameObject.Destroy(gameObject);
+                Result((bool)false);
                 return;
             }
 
