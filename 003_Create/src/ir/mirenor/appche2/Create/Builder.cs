@@ -129,11 +129,11 @@ namespace ir.mirenor.appche2.Create
 
             // The folder name is that second count, moved on past a folder already taken, so two
             // projects created within the same second get a folder each.
-            string projectPath = ResPaths.EXTERNAL_PATH() + "/Projects/" + nowMillsecond;
-            while (System.IO.Directory.Exists(projectPath))
+            while (System.IO.Directory.Exists(ResPaths.EXTERNAL_PATH() + "/Projects/" + nowMillsecond))
             {
-                projectPath = ResPaths.EXTERNAL_PATH() + "/Projects/" + ++nowMillsecond;
+                nowMillsecond++;
             }
+            string projectPath = ResPaths.EXTERNAL_PATH() + "/Projects/" + nowMillsecond;
 
             var directoryInfo = new System.IO.DirectoryInfo(projectPath);
             directoryInfo.Create();
