@@ -161,8 +161,8 @@ namespace ir.mirenor.appche2.Download
                 this.bgRectTransform.localScale = new Vector3(ScreenManager.pageScale, ScreenManager.pageScale, 1f);
             }
 
-            ScreenManager.changeAnchors(this.dialogRectTransform, ScreenManager.ReadyPoints.CENTER, ScreenManager.ReadyPoints.CENTER);
-            ScreenManager.changePivot(this.dialogRectTransform, ScreenManager.ReadyPoints.CENTER);
+            ScreenManager.changeAnchors(this.dialogRectTransform, ScreenManager.ReadyPoints.Center, ScreenManager.ReadyPoints.Center);
+            ScreenManager.changePivot(this.dialogRectTransform, ScreenManager.ReadyPoints.Center);
 
             this.dialogRectTransform.localScale = new Vector3(
                 ScreenManager.pageScale, ScreenManager.pageScale, 1f);
@@ -312,7 +312,7 @@ namespace ir.mirenor.appche2.Download
     {
         void Start()
         {
-            this.touchMode = TouchMode.UP;
+            this.touchMode = TouchMode.Click;
             base.Start();
         }
 

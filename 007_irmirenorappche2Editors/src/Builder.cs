@@ -75,13 +75,13 @@ namespace ir.mirenor.appche2.Editors
             // receives touches on that layer alone.
             LayerMask layerMask = (1 << LayerMask.NameToLayer(ScreenManager.layerMaskName));
 
-            MouseHandle mouseHandle;
-            // Guard against adding a second MouseHandle when Init runs again on the same editor
+            TouchHandle touchHandle;
+            // Guard against adding a second TouchHandle when Init runs again on the same editor
             // object.
-            if (editorGameObject.GetComponent<MouseHandle>() == null)
+            if (editorGameObject.GetComponent<TouchHandle>() == null)
             {
-                mouseHandle = editorGameObject.AddComponent<MouseHandle>();
-                mouseHandle.touchInputMask = layerMask;
+                touchHandle = editorGameObject.AddComponent<TouchHandle>();
+                touchHandle.touchInputMask = layerMask;
             }
 
             editorGameObject.AddComponent<SaveProject>();
@@ -101,8 +101,8 @@ namespace ir.mirenor.appche2.Editors
                 new Vector3(editorOld2.x, editorOld2.y, -100);
 
 
-            ScreenManager.changePivot(optionsRect, ScreenManager.ReadyPoints.RightBottom);
-            ScreenManager.changeAnchors(optionsRect, ScreenManager.ReadyPoints.RightBottom, ScreenManager.ReadyPoints.RightBottom);
+            ScreenManager.changePivot(optionsRect, ScreenManager.ReadyPoints.BottomRight);
+            ScreenManager.changeAnchors(optionsRect, ScreenManager.ReadyPoints.BottomRight, ScreenManager.ReadyPoints.BottomRight);
 
             optionsManager = optionsRect.gameObject.AddComponent<OptionsManager>();
             optionsManager.sceneView = (RectTransform)sceneTransform;

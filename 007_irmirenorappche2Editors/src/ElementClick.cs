@@ -19,7 +19,7 @@ namespace ir.mirenor.appche2.Editors
         void Start()
         {
             // Set before base.Start() so the base setup already sees touch-up mode.
-            touchMode = TouchMode.onUp;
+            touchMode = TouchMode.Click;
             base.Start();
            
         }

@@ -21,7 +21,7 @@ namespace ir.mirenor.appche2.Editors
         // Start is called before the first frame update
         void Start()
         {
-            touchMode = TouchMode.pointMove;
+            touchMode = TouchMode.DragTouch;
             base.Start();
         }
         public override void onTouchDown(Vector2 touchPoint)

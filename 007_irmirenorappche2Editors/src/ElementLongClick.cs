@@ -14,8 +14,8 @@ namespace ir.mirenor.appche2.Editors
 
         void Start()
         {
-            // The mode is set before base.Start() so the base setup sees LongTouch.
-            touchMode = TouchMode.LongTouch;
+            // The mode is set before base.Start() so the base setup sees LongClickTouch.
+            touchMode = TouchMode.LongClickTouch;
             base.Start();
         }
 

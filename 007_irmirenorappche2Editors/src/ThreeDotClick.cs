@@ -17,7 +17,7 @@ namespace ir.mirenor.appche2.Editors
         // Start is called before the first frame update
         void Start()
         {
-            touchMode = TouchMode.Test1;
+            touchMode = TouchMode.Click;
             // touchMode is set before base.Start so the base setup sees it.
             base.Start();
         }

@@ -76,8 +76,8 @@ namespace ir.mirenor.appche2.Home
 
             showItems.scrollContent.localScale = new Vector3(Main.Managers.UiManager.ScreenManager.pageScale, Main.Managers.UiManager.ScreenManager.pageScale, 1);
 
-            ScreenManager.changeAnchors(homeOnliner.progressRectTransform, ScreenManager.ReadyPoints.MIDDLE, ScreenManager.ReadyPoints.CENTER);
-            ScreenManager.changePivot(homeOnliner.progressRectTransform, ScreenManager.ReadyPoints.CENTER);
+            ScreenManager.changeAnchors(homeOnliner.progressRectTransform, ScreenManager.ReadyPoints.Center, ScreenManager.ReadyPoints.Center);
+            ScreenManager.changePivot(homeOnliner.progressRectTransform, ScreenManager.ReadyPoints.Center);
             homeOnliner.progressRectTransform.localScale = new Vector3(Main.Managers.UiManager.ScreenManager.pageScale, Main.Managers.UiManager.ScreenManager.pageScale, 1);
 
             // The home view takes the parent's size and the scroll view takes the home view's

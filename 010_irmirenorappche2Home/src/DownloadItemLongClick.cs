@@ -17,7 +17,7 @@ namespace ir.mirenor.appche2.Home
 
         void Start()
         {
-            touchMode = TouchMode.HOLD;
+            touchMode = TouchMode.LongClickTouch;
             base.Start();
         }
         public override void onTouchUpLong()

@@ -13,7 +13,7 @@ namespace ir.mirenor.appche2.Home
         public JObject rowJObject;
         void Start()
         {
-            touchMode = TouchMode.UP;
+            touchMode = TouchMode.Click;
             base.Start();
         }
         public override void onTouchUp(Vector2 touchPoint)

@@ -15,7 +15,7 @@ namespace ir.mirenor.appche2.Home
 
         void Start()
         {
-            touchMode = TouchMode.UP;
+            touchMode = TouchMode.Click;
             base.Start();
         }
 

@@ -11,7 +11,7 @@ namespace ir.mirenor.appche2.Home
     {
         void Start()
         {
-            touchMode = TouchMode.UP;
+            touchMode = TouchMode.Click;
             base.Start();
         }
         public override void onTouchUp(Vector2 touchPoint)

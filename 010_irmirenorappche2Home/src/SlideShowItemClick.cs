@@ -16,7 +16,7 @@ namespace ir.mirenor.appche2.Home
 		/// </summary>
 		void Start () 
 		{
-			this.touchMode = TouchMode.DOWN;
+			this.touchMode = TouchMode.Click;
 
 			base.Start();
 		}

@@ -14,7 +14,7 @@ namespace ir.mirenor.appche2.Editors.OptionsOld
         void Start()
         {
             // touchMode is set before base.Start so the base setup sees it.
-            touchMode = TouchMode.Test1;
+            touchMode = TouchMode.Click;
             base.Start();
         }
 

@@ -13,7 +13,7 @@ namespace ir.mirenor.appche2.Editors.OptionsOld
         private void Start()
         {
             // Set before base.Start so the base class starts in touch-up mode.
-            touchMode = TouchMode.ON_TOUCH_UP;
+            touchMode = TouchMode.Click;
             base.Start();
         }
 

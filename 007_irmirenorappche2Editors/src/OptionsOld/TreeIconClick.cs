@@ -9,7 +9,7 @@ public class TreeIconClick : TouchBehaviour
     // Start is called before the first frame update
     void Start()
     {       
-        touchMode = TouchMode.Test1;
+        touchMode = TouchMode.Click;
         // touchMode is set before base.Start so the base setup sees it.
         base.Start();
     }

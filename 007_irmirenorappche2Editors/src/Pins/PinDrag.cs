@@ -40,7 +40,7 @@ namespace ir.mirenor.appche2.Editors.Pins
             elementRectTransform = (RectTransform) element.transform;
             elementSpriteRenderer = elementRectTransform.GetComponent<SpriteRenderer>();
             // Move mode is set before base.Start so drags report onTouchMove.
-            touchMode = TouchMode.ON_TOUCH_MOVE;
+            touchMode = TouchMode.DragTouch;
             base.Start();
         }
 
@@ -61,7 +61,7 @@ namespace ir.mirenor.appche2.Editors.Pins
             elementPivot = elementRectTransform.pivot;
             elementParent = elementRectTransform.parent;
             elementRectTransform.SetParent(Builder.pagePlacesRectTransforms[Builder.currentPageIndex]);
-            ScreenManager.changePivot(elementRectTransform, ScreenManager.ReadyPoints.TO_LEFT_UP);
+            ScreenManager.changePivot(elementRectTransform, ScreenManager.ReadyPoints.TopLeft);
         }
 
         public void addContainerRectTransform

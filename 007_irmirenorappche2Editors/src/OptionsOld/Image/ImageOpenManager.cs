@@ -50,7 +50,7 @@ namespace ir.mirenor.appche2.Editors.OptionsOld.Image
                 .AddComponent<ImageOptionClick>();
             imageOptionClick.imageClickType = ImageClickType.PIC;
             ScreenManager.changePivot((RectTransform) spriteSignSpriteRenderer.transform,
-                ScreenManager.ReadyPoints.TO_LEFT_UP);
+                ScreenManager.ReadyPoints.TopLeft);
 
             var flipRectTransform = (RectTransform) imageOpenRectTransform
                 .Find("Flip");

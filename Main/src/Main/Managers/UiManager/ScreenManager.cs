@@ -15,19 +15,13 @@ namespace Main.Managers.UiManager
         public static string layerMaskName = "UI";
 
         /// <summary>
-        /// The nine points of a rect; the other names are the spellings the pages use.
+        /// The nine points of a rect.
         /// </summary>
         public enum ReadyPoints
         {
-            TopLeft = 0, TOP_LEFT = 0, TO_LEFT_UP = 0, LeftTop = 0, tl = 0,
-            TopCenter = 1, Top = 1,
-            TopRight = 2, RightTop = 2,
-            Left = 3, LEFT = 3,
-            Center = 4, CENTER = 4, CENTER_MIDDLE = 4, MIDDLE = 4, middle = 4, mm = 4,
-            Right = 5,
-            BottomLeft = 6, bl = 6, left_bottom = 6,
-            Bottom = 7, CenterBottom = 7,
-            BottomRight = 8, RightBottom = 8
+            TopLeft, Top, TopRight,
+            Left, Center, Right,
+            BottomLeft, Bottom, BottomRight
         }
 
         public static void init()

@@ -10,16 +10,11 @@ namespace Main.Managers.UiManager
     public class TouchBehaviour : MonoBehaviour
     {
         /// <summary>
-        /// MouseManager's six modes; the other names are the spellings the pages use.
+        /// MouseManager's six modes.
         /// </summary>
         public enum TouchMode
         {
-            Click, Block, LongClickTouch, HorizontalTouch, VerticalTouch, DragTouch,
-            CLICK = Click, UP = Click, TAP = Click, BUTTON = Click, TOUCH_UP = Click, UP_NO_DRAG = Click,
-            NORMAL = Click, ONCE = Click, FINISH = Click, ON_TOUCH_UP = Click, on_touch_up = Click, onUp = Click,
-            Test1 = Click, DOWN = Click, DOWN_OUTSISE = Click, onTouchDown = Click,
-            HOLD = LongClickTouch, LongTouch = LongClickTouch, on_touch_up_long = LongClickTouch,
-            pointMove = DragTouch, ON_TOUCH_MOVE = DragTouch
+            Click, Block, LongClickTouch, HorizontalTouch, VerticalTouch, DragTouch
         }
 
         /// <summary>

@@ -41,8 +41,8 @@ namespace ir.mirenor.appche2.CopyRight
             }
             // Anchors and pivot are centred before scaling so the dialog scales around the screen
             // centre.
-            ScreenManager.changeAnchors(dialogRectTransform, ScreenManager.ReadyPoints.CENTER, ScreenManager.ReadyPoints.CENTER);
-            ScreenManager.changePivot(dialogRectTransform, ScreenManager.ReadyPoints.CENTER);
+            ScreenManager.changeAnchors(dialogRectTransform, ScreenManager.ReadyPoints.Center, ScreenManager.ReadyPoints.Center);
+            ScreenManager.changePivot(dialogRectTransform, ScreenManager.ReadyPoints.Center);
             dialogRectTransform.localScale = new Vector3(ScreenManager.pageScale, ScreenManager.pageScale, 1);
             copyRightRectTransform.sizeDelta = new Vector2(ScreenManager.pageWidth, ScreenManager.pageHeight);
         }
@@ -54,7 +54,7 @@ namespace ir.mirenor.appche2.CopyRight
         private void Start()
         {
             // Set before base.Start so the base setup sees click mode.
-            touchMode = TouchMode.CLICK;
+            touchMode = TouchMode.Click;
             base.Start();
         }
 

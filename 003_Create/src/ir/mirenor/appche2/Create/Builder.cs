@@ -43,8 +43,8 @@ namespace ir.mirenor.appche2.Create
                 bgRectTransform.localScale = new Vector3(ScreenManager.pageScale, ScreenManager.pageScale, 1);
             }
 
-            ScreenManager.changeAnchors(dialogRectTransform, ScreenManager.ReadyPoints.CENTER, ScreenManager.ReadyPoints.CENTER);
-            ScreenManager.changePivot(dialogRectTransform, ScreenManager.ReadyPoints.CENTER);
+            ScreenManager.changeAnchors(dialogRectTransform, ScreenManager.ReadyPoints.Center, ScreenManager.ReadyPoints.Center);
+            ScreenManager.changePivot(dialogRectTransform, ScreenManager.ReadyPoints.Center);
             dialogRectTransform.localScale = new Vector3(ScreenManager.pageScale, ScreenManager.pageScale, 1);
 
             createRectTransform.sizeDelta = new Vector2(ScreenManager.pageWidth, ScreenManager.pageHeight);
@@ -73,7 +73,7 @@ namespace ir.mirenor.appche2.Create
         // Start is called before the first frame update
         new void Start()
         {
-            touchMode = TouchMode.UP;
+            touchMode = TouchMode.Click;
             base.Start();
         }
         public override void onTouchUp(Vector2 touchPoint)
@@ -88,7 +88,7 @@ namespace ir.mirenor.appche2.Create
         // Start is called before the first frame update
         new void Start()
         {
-            touchMode = TouchMode.UP;
+            touchMode = TouchMode.Click;
             base.Start();
         }
         public override void onTouchUp(Vector2 touchPoint)

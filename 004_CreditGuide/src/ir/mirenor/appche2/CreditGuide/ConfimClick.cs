@@ -8,7 +8,7 @@ namespace ir.mirenor.appche2.CreditGuide
         private void Start()
         {
             // Set before the base start so the base reads release-without-drag mode.
-            touchMode = TouchMode.UP_NO_DRAG;
+            touchMode = TouchMode.Click;
             base.Start();
         }
 

@@ -44,8 +44,8 @@ namespace ir.mirenor.appche2.CreditGuide
                 bgRectTransform.localScale = new Vector3(ScreenManager.pageScale, ScreenManager.pageScale, 1);
             }
 
-            ScreenManager.changeAnchors(dialogRectTransform, ScreenManager.ReadyPoints.CENTER_MIDDLE, ScreenManager.ReadyPoints.CENTER_MIDDLE);
-            ScreenManager.changePivot(dialogRectTransform, ScreenManager.ReadyPoints.CENTER_MIDDLE);
+            ScreenManager.changeAnchors(dialogRectTransform, ScreenManager.ReadyPoints.Center, ScreenManager.ReadyPoints.Center);
+            ScreenManager.changePivot(dialogRectTransform, ScreenManager.ReadyPoints.Center);
 
             // The dialog always scales, shrinking too; with a scale of 0.8 it is drawn at 80%.
             dialogRectTransform.localScale = new Vector3(ScreenManager.pageScale, ScreenManager.pageScale, 1);

@@ -52,8 +52,8 @@ namespace ir.mirenor.appche2.Delete
             descTextMeshPro.text = Main.Managers.AppcheManager.PersianManager.toPersian(Data + string.Empty, true);
             // Anchor and pivot both go to the left before scaling, so the dialog scales from its
             // left edge.
-            ScreenManager.changeAnchors(dialogRectTransform, ScreenManager.ReadyPoints.LEFT, ScreenManager.ReadyPoints.LEFT);
-            ScreenManager.changePivot(dialogRectTransform, ScreenManager.ReadyPoints.LEFT);
+            ScreenManager.changeAnchors(dialogRectTransform, ScreenManager.ReadyPoints.Left, ScreenManager.ReadyPoints.Left);
+            ScreenManager.changePivot(dialogRectTransform, ScreenManager.ReadyPoints.Left);
             dialogRectTransform.localScale = new Vector3(ScreenManager.pageScale, ScreenManager.pageScale, 1);
             deleteRectTransform.sizeDelta = new Vector2(ScreenManager.pageWidth, ScreenManager.pageHeight);
         }

@@ -6,7 +6,7 @@ namespace ir.mirenor.appche2.Delete
     {
         void Start()
         {
-            touchMode = TouchMode.BUTTON;
+            touchMode = TouchMode.Click;
             base.Start();
         }
         /// <summary>

@@ -7,7 +7,7 @@ namespace ir.mirenor.appche2.Delete
         // Start is called before the first frame update
         void Start()
         {
-            touchMode = TouchMode.BUTTON;
+            touchMode = TouchMode.Click;
             base.Start();
         }
         /// <summary>

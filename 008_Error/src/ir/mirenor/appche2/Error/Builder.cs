@@ -46,8 +46,8 @@ namespace ir.mirenor.appche2.Error
 
 			// Centre anchors and pivot keep the scaled dialog centred instead of growing from a
 			// corner.
-			ScreenManager.changeAnchors(dialogRectTransform,ScreenManager.ReadyPoints.CENTER,ScreenManager.ReadyPoints.CENTER);
-			ScreenManager.changePivot(dialogRectTransform,ScreenManager.ReadyPoints.CENTER);
+			ScreenManager.changeAnchors(dialogRectTransform,ScreenManager.ReadyPoints.Center,ScreenManager.ReadyPoints.Center);
+			ScreenManager.changePivot(dialogRectTransform,ScreenManager.ReadyPoints.Center);
 			dialogRectTransform.localScale = new Vector3(ScreenManager.pageScale, ScreenManager.pageScale, 1);
 			errorRectTransform.sizeDelta = new Vector2(ScreenManager.pageWidth, ScreenManager.pageHeight);
 			// Data must be a List<string> with at least two entries, or the cast or the index

@@ -8,7 +8,7 @@ namespace ir.mirenor.appche2.Error
 		void Start()
 		{
 			// The mode is set before base.Start so that it takes effect there.
-			touchMode = TouchMode.TOUCH_UP;
+			touchMode = TouchMode.Click;
 			base.Start();
 		}
 

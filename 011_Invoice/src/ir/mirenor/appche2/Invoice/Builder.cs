@@ -133,7 +133,7 @@ namespace ir.mirenor.appche2.Invoice
         private void Start()
         {
             // The mode is set before base.Start() runs.
-            touchMode = TouchMode.onTouchDown;
+            touchMode = TouchMode.Click;
             base.Start();
         }
 

@@ -40,8 +40,8 @@ namespace ir.mirenor.appche2.Loading
             
             // Centring anchors and pivot first makes the scale below and the spin in Update happen
             // around the middle.
-            ScreenManager.changeAnchors(placeHolderRectTransform, ScreenManager.ReadyPoints.middle, ScreenManager.ReadyPoints.middle);
-            ScreenManager.changePivot(placeHolderRectTransform, ScreenManager.ReadyPoints.middle);
+            ScreenManager.changeAnchors(placeHolderRectTransform, ScreenManager.ReadyPoints.Center, ScreenManager.ReadyPoints.Center);
+            ScreenManager.changePivot(placeHolderRectTransform, ScreenManager.ReadyPoints.Center);
             placeHolderRectTransform.localScale = new Vector3(ScreenManager.pageScale, ScreenManager.pageScale, 1.0f);
 
             loadingRectTransform.sizeDelta = new Vector2(ScreenManager.pageWidth, ScreenManager.pageHeight);

@@ -33,8 +33,8 @@ namespace ir.mirenor.appche2.Log {
 
             // Anchors and pivot are centred before scaling so the dialog grows around the screen
             // centre.
-            Main.Managers.UiManager.ScreenManager.changeAnchors(dialogRectTransform, Main.Managers.UiManager.ScreenManager.ReadyPoints.CENTER, Main.Managers.UiManager.ScreenManager.ReadyPoints.CENTER);
-            Main.Managers.UiManager.ScreenManager.changePivot(dialogRectTransform, Main.Managers.UiManager.ScreenManager.ReadyPoints.CENTER);
+            Main.Managers.UiManager.ScreenManager.changeAnchors(dialogRectTransform, Main.Managers.UiManager.ScreenManager.ReadyPoints.Center, Main.Managers.UiManager.ScreenManager.ReadyPoints.Center);
+            Main.Managers.UiManager.ScreenManager.changePivot(dialogRectTransform, Main.Managers.UiManager.ScreenManager.ReadyPoints.Center);
             dialogRectTransform.localScale = new Vector3(Main.Managers.UiManager.ScreenManager.pageScale, Main.Managers.UiManager.ScreenManager.pageScale, 1);
 
             logRectTransform.sizeDelta = new Vector2(Main.Managers.UiManager.ScreenManager.pageWidth, Main.Managers.UiManager.ScreenManager.pageHeight);

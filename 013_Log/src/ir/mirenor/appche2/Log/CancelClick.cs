@@ -4,7 +4,7 @@ namespace ir.mirenor.appche2.Log {
     public class CancelClick : Main.Managers.UiManager.TouchBehaviour {
 
         void Start() {
-            touchMode = TouchMode.TAP;
+            touchMode = TouchMode.Click;
             base.Start();
         }
 

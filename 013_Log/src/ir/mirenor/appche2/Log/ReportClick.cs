@@ -7,7 +7,7 @@ namespace ir.mirenor.appche2.Log {
     public class ReportClick : Main.Managers.UiManager.TouchBehaviour {
 
         void Start() {
-            touchMode = TouchMode.TAP;
+            touchMode = TouchMode.Click;
             base.Start();
         }
 

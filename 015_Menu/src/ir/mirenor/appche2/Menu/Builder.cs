@@ -82,7 +82,7 @@ namespace ir.mirenor.appche2.Menu
             ScreenManager.changeAnchors(appcheTitlesRectTransform, ScreenManager.ReadyPoints.Center, ScreenManager.ReadyPoints.Center);
             if (ScreenManager.pageScale > 1)
             {
-                ScreenManager.changePivot(headerBgRectTransform, ScreenManager.ReadyPoints.TopCenter);
+                ScreenManager.changePivot(headerBgRectTransform, ScreenManager.ReadyPoints.Top);
                 headerBgRectTransform.localScale = new Vector3(ScreenManager.pageScale, ScreenManager.pageScale, 1);
             }
             #endregion resize error
@@ -308,7 +308,7 @@ namespace ir.mirenor.appche2.Menu
     {
         private void Start()
         {
-            touchMode = TouchMode.UP;
+            touchMode = TouchMode.Click;
             // touchMode is set before base.Start so the base setup sees the release mode.
             base.Start();
         }

@@ -75,12 +75,12 @@ namespace ir.mirenor.appche2.MorePlugins {
             }
             ScreenManager.changeAnchors(
                 titleTextMeshPro.gameObject.GetComponent<RectTransform>(),
-                ScreenManager.ReadyPoints.mm,
-                ScreenManager.ReadyPoints.mm
+                ScreenManager.ReadyPoints.Center,
+                ScreenManager.ReadyPoints.Center
             );
             //header
             if(ScreenManager.pageScale > 1) {
-                ScreenManager.changePivot(headerBgRectTransform, ScreenManager.ReadyPoints.tl);
+                ScreenManager.changePivot(headerBgRectTransform, ScreenManager.ReadyPoints.TopLeft);
                 headerBgRectTransform.localScale = new Vector3(ScreenManager.pageScale, ScreenManager.pageScale, 1);
             }
             headerRectTransform.sizeDelta = new Vector2(ScreenManager.pageWidth, headerRectTransform.sizeDelta.y);
@@ -89,17 +89,17 @@ namespace ir.mirenor.appche2.MorePlugins {
             //progress
             ScreenManager.changeAnchors(
                 moreOnliner.progressRectTransform,
-                ScreenManager.ReadyPoints.bl,
-                ScreenManager.ReadyPoints.bl
+                ScreenManager.ReadyPoints.BottomLeft,
+                ScreenManager.ReadyPoints.BottomLeft
             );
-            ScreenManager.changePivot(moreOnliner.progressRectTransform, ScreenManager.ReadyPoints.bl);
+            ScreenManager.changePivot(moreOnliner.progressRectTransform, ScreenManager.ReadyPoints.BottomLeft);
             moreOnliner.progressRectTransform.localScale = new Vector3(ScreenManager.pageScale, ScreenManager.pageScale, 1);
             ScreenManager.changeAnchors(
                 emptyRectTransform,
-                ScreenManager.ReadyPoints.bl,
-                ScreenManager.ReadyPoints.bl
+                ScreenManager.ReadyPoints.BottomLeft,
+                ScreenManager.ReadyPoints.BottomLeft
             );
-            ScreenManager.changePivot(emptyRectTransform, ScreenManager.ReadyPoints.bl);
+            ScreenManager.changePivot(emptyRectTransform, ScreenManager.ReadyPoints.BottomLeft);
             emptyRectTransform.localScale = new Vector3(ScreenManager.pageScale, ScreenManager.pageScale, 1);
             // The scroll area takes the page height minus the header height.
             scrollRectTransform.sizeDelta = new Vector2(ScreenManager.pageWidth, ScreenManager.pageHeight - headerRectTransform.sizeDelta.y);
@@ -141,7 +141,7 @@ namespace ir.mirenor.appche2.MorePlugins {
 
     public class CancelClick : TouchBehaviour {
         void Start() {
-            touchMode = TouchMode.on_touch_up;
+            touchMode = TouchMode.Click;
             base.Start();
         }
 

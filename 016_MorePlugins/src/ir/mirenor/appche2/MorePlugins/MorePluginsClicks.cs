@@ -10,7 +10,7 @@ namespace ir.mirenor.appche2.MorePlugins {
         public JObject pluginDownloadJObject;
 
         void Start() {
-            touchMode = TouchMode.on_touch_up;
+            touchMode = TouchMode.Click;
             base.Start();
         }
 
@@ -39,7 +39,7 @@ namespace ir.mirenor.appche2.MorePlugins {
         public JObject pluginDownloadJObject;
 
         void Start() {
-            touchMode = TouchMode.on_touch_up_long;
+            touchMode = TouchMode.LongClickTouch;
             base.Start();
         }
 

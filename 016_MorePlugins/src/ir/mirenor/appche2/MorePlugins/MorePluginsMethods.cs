@@ -82,7 +82,7 @@ namespace ir.mirenor.appche2.MorePlugins {
 
     public class RefreshClick : TouchBehaviour {
         void Start() {
-            touchMode = TouchMode.on_touch_up;
+            touchMode = TouchMode.Click;
             base.Start();
         }
 

@@ -33,8 +33,8 @@ namespace ir.mirenor.appche2.Permission {
                 bgRectTransform.localScale = new Vector3(ScreenManager.pageScale, ScreenManager.pageScale, 1);
             // Anchors and pivot are centred before scaling so the dialog grows around the screen
             // centre.
-            ScreenManager.changeAnchors(dialogRectTransform, ScreenManager.ReadyPoints.CENTER, ScreenManager.ReadyPoints.CENTER);
-            ScreenManager.changePivot(dialogRectTransform, ScreenManager.ReadyPoints.CENTER);
+            ScreenManager.changeAnchors(dialogRectTransform, ScreenManager.ReadyPoints.Center, ScreenManager.ReadyPoints.Center);
+            ScreenManager.changePivot(dialogRectTransform, ScreenManager.ReadyPoints.Center);
             dialogRectTransform.localScale = new Vector3(ScreenManager.pageScale, ScreenManager.pageScale, 1);
             permissionRectTransform.sizeDelta = new Vector2(ScreenManager.pageWidth, ScreenManager.pageHeight);
         }

@@ -5,7 +5,7 @@ using UnityEngine;
 namespace ir.mirenor.appche2.Permission {
     public class CancelClick : TouchBehaviour {
         private void Start() {
-            touchMode = TouchMode.NORMAL;
+            touchMode = TouchMode.Click;
             base.Start();
         }
 

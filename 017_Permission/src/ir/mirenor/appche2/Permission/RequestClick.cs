@@ -6,7 +6,7 @@ using UnityEngine;
 namespace ir.mirenor.appche2.Permission {
     public class RequestClick : TouchBehaviour {
         private void Start() {
-            touchMode = TouchMode.NORMAL;
+            touchMode = TouchMode.Click;
             base.Start();
         }
 

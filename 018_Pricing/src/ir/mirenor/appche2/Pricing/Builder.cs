@@ -64,13 +64,13 @@ namespace ir.mirenor.appche2.Pricing
 
             ScreenManager.changeAnchors(
                dialogRectTransform,
-               ScreenManager.ReadyPoints.middle,
-               ScreenManager.ReadyPoints.middle
+               ScreenManager.ReadyPoints.Center,
+               ScreenManager.ReadyPoints.Center
            );
 
             ScreenManager.changePivot(
                 dialogRectTransform,
-                ScreenManager.ReadyPoints.middle
+                ScreenManager.ReadyPoints.Center
             );
 
             dialogRectTransform.localScale = new Vector3(ScreenManager.pageScale, ScreenManager.pageScale, 1);
@@ -121,8 +121,8 @@ namespace ir.mirenor.appche2.Pricing
     {
         void Start()
         {
-            // ONCE mode is set before base.Start so that base setup sees it.
-            touchMode = TouchMode.ONCE;
+            // Click mode is set before base.Start so that base setup sees it.
+            touchMode = TouchMode.Click;
             base.Start();
         }
 
@@ -137,7 +137,7 @@ namespace ir.mirenor.appche2.Pricing
         public string method;
         void Start()
         {
-            touchMode = TouchMode.ONCE;
+            touchMode = TouchMode.Click;
             base.Start();
         }
 

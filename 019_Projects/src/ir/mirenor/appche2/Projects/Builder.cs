@@ -97,7 +97,7 @@ namespace ir.mirenor.appche2.Projects {
     public class DeleteClick : TouchBehaviour {
         public int index;
         void Start() {
-            touchMode = TouchMode.DOWN_OUTSISE;
+            touchMode = TouchMode.Click;
             base.Start();
         }
         public override void onTouchUp(Vector2 touchPoint) {
@@ -119,7 +119,7 @@ namespace ir.mirenor.appche2.Projects {
     public class EditClick : TouchBehaviour {
         public string projectPath;
         void Start() {
-            touchMode = TouchMode.DOWN_OUTSISE;
+            touchMode = TouchMode.Click;
             base.Start();
         }
         public override void onTouchUp(Vector2 touchPoint) {

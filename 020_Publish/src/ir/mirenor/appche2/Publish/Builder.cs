@@ -110,8 +110,8 @@ namespace ir.mirenor.appche2.Publish
                 bgRectTransform.localScale = new Vector3(ScreenManager.pageScale, ScreenManager.pageScale, 1);
             }
 
-            ScreenManager.changeAnchors(dialogRectTransform, ScreenManager.ReadyPoints.CENTER, ScreenManager.ReadyPoints.CENTER);
-            ScreenManager.changePivot(dialogRectTransform, ScreenManager.ReadyPoints.CENTER);
+            ScreenManager.changeAnchors(dialogRectTransform, ScreenManager.ReadyPoints.Center, ScreenManager.ReadyPoints.Center);
+            ScreenManager.changePivot(dialogRectTransform, ScreenManager.ReadyPoints.Center);
             dialogRectTransform.localScale = new Vector3(ScreenManager.pageScale, ScreenManager.pageScale, 1f);
 
             publishRectTransform.sizeDelta = new Vector2(ScreenManager.pageWidth, ScreenManager.pageHeight);
@@ -208,7 +208,7 @@ namespace ir.mirenor.appche2.Publish
             // This value is computed but never applied to the rendered size.
             float captureReverseScale = 1280f / captureContenTransform.sizeDelta.x;
 
-            ScreenManager.changePivot(captureContenTransform, ScreenManager.ReadyPoints.TOP_LEFT);
+            ScreenManager.changePivot(captureContenTransform, ScreenManager.ReadyPoints.TopLeft);
 
             captureContenGameObject.transform.localScale = new Vector3(1, 1, 1);
             // Moves the copy far from the visible scene; the capture camera is expected to be
@@ -307,7 +307,7 @@ namespace ir.mirenor.appche2.Publish
         public bool isActive;
         void Start()
         {
-            touchMode = TouchMode.FINISH;
+            touchMode = TouchMode.Click;
             base.Start();
         }
 
@@ -320,7 +320,7 @@ namespace ir.mirenor.appche2.Publish
     {
         void Start()
         {
-            touchMode = TouchMode.FINISH;
+            touchMode = TouchMode.Click;
             base.Start();
         }
 
@@ -342,7 +342,7 @@ namespace ir.mirenor.appche2.Publish
         public string sharePath;
         void Start()
         {
-            touchMode = TouchMode.FINISH;
+            touchMode = TouchMode.Click;
             base.Start();
         }
 

@@ -12,7 +12,7 @@ namespace ir.mirenor.appche2.Publish
         public Action onSubsClick;
         void Start()
         {
-            touchMode = TouchMode.FINISH;
+            touchMode = TouchMode.Click;
             base.Start();
         }
 

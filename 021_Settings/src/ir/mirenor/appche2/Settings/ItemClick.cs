@@ -17,7 +17,7 @@ namespace ir.mirenor.appche2.Settings
         private void Start()
         {
             // Set before the base Start so the base setup sees the release mode.
-            touchMode = TouchMode.ON_TOUCH_UP;
+            touchMode = TouchMode.Click;
             base.Start();
         }
 

@@ -46,30 +46,30 @@ namespace ir.mirenor.appche2.Splash {
                 // The pivot is set before the anchor change and then moved to right-bottom before
                 // scaling, so the texts shrink toward the bottom-right corner. At scale 0.5, a
                 // 400-wide block becomes 200 wide and keeps its right edge in place.
-                ScreenManager.changePivot(textsRectTransform, ScreenManager.ReadyPoints.RightTop);
+                ScreenManager.changePivot(textsRectTransform, ScreenManager.ReadyPoints.TopRight);
 
                 headerRectTransform.localScale = new Vector3(ScreenManager.pageScale, ScreenManager.pageScale, 1);
             }
 
             ScreenManager.changeAnchors(
                 textsRectTransform,
-                ScreenManager.ReadyPoints.RightBottom,
-                ScreenManager.ReadyPoints.RightBottom
+                ScreenManager.ReadyPoints.BottomRight,
+                ScreenManager.ReadyPoints.BottomRight
             );
 
             if (ScreenManager.pageScale < 1)
             {
-                ScreenManager.changePivot(textsRectTransform, ScreenManager.ReadyPoints.RightBottom);
+                ScreenManager.changePivot(textsRectTransform, ScreenManager.ReadyPoints.BottomRight);
 
                 textsRectTransform.localScale = new Vector3(ScreenManager.pageScale, ScreenManager.pageScale, 1);
             }
 
             // Signs are pinned to the top-left corner and shrink toward it.
-            ScreenManager.changePivot(signsRectTransform, ScreenManager.ReadyPoints.LeftTop);
+            ScreenManager.changePivot(signsRectTransform, ScreenManager.ReadyPoints.TopLeft);
             ScreenManager.changeAnchors(
                 signsRectTransform,
-                ScreenManager.ReadyPoints.LeftTop,
-                ScreenManager.ReadyPoints.LeftTop
+                ScreenManager.ReadyPoints.TopLeft,
+                ScreenManager.ReadyPoints.TopLeft
             );
 
             if (ScreenManager.pageScale < 1)
@@ -81,14 +81,14 @@ namespace ir.mirenor.appche2.Splash {
 
             ScreenManager.changeAnchors(
                 footerRectTransform,
-                ScreenManager.ReadyPoints.CenterBottom,
-                ScreenManager.ReadyPoints.CenterBottom
+                ScreenManager.ReadyPoints.Bottom,
+                ScreenManager.ReadyPoints.Bottom
             );
 
             if (ScreenManager.pageScale < 1)
             {
                 // The footer shrinks toward its bottom centre, so it stays horizontally centred.
-                ScreenManager.changePivot(footerRectTransform, ScreenManager.ReadyPoints.CenterBottom);
+                ScreenManager.changePivot(footerRectTransform, ScreenManager.ReadyPoints.Bottom);
 
                 footerRectTransform.localScale = new Vector3(ScreenManager.pageScale, ScreenManager.pageScale, 1);
             }

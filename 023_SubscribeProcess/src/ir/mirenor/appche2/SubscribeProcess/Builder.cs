@@ -55,8 +55,8 @@ namespace ir.mirenor.appche2.SubscribeProcess
             if (pageScale > 1.0f)
                 bgRectTransform.localScale = new Vector3(pageScale, pageScale, 1f);
 
-            changeAnchors(placeHolderRectTransform, ReadyPoints.left_bottom, ReadyPoints.left_bottom);
-            changePivot(placeHolderRectTransform, ReadyPoints.left_bottom);
+            changeAnchors(placeHolderRectTransform, ReadyPoints.BottomLeft, ReadyPoints.BottomLeft);
+            changePivot(placeHolderRectTransform, ReadyPoints.BottomLeft);
             placeHolderRectTransform.localScale = new Vector3(pageScale, pageScale, 1f);
 
             subscribeProcessRectTransform.sizeDelta = new Vector2(pageWidth, pageHeight);

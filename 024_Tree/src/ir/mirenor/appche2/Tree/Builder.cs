@@ -147,7 +147,7 @@ namespace ir.mirenor.appche2.Tree {
                       
                       RectTransform arrow = rectTransform.Find("ArrowPlace").GetComponent<RectTransform>();
                       RectTransform circle = rectTransform.Find("Circle").GetComponent<RectTransform>();
-                      ScreenManager.changePivot(arrow, ScreenManager.ReadyPoints.LEFT);
+                      ScreenManager.changePivot(arrow, ScreenManager.ReadyPoints.Left);
                       // Indent of 37 units per level below the page's direct children; a
                       // grandchild of the page (depth 3) is shifted 37, and a direct child is
                       // shifted 0.
@@ -203,7 +203,7 @@ namespace ir.mirenor.appche2.Tree {
         public new GameObject gameObject;
 
         private void Start() {
-            touchMode = TouchMode.TAP;
+            touchMode = TouchMode.Click;
             base.Start();
         }
 

@@ -37,8 +37,8 @@ namespace ir.mirenor.appche2.Guarantee
                 bgRectTransform.localScale = new Vector3(ScreenManager.pageScale, ScreenManager.pageScale, 1);
             }
 
-            ScreenManager.changeAnchors(dialogRectTransform, ScreenManager.ReadyPoints.CENTER_MIDDLE, ScreenManager.ReadyPoints.CENTER_MIDDLE);
-            ScreenManager.changePivot(dialogRectTransform, ScreenManager.ReadyPoints.CENTER_MIDDLE);
+            ScreenManager.changeAnchors(dialogRectTransform, ScreenManager.ReadyPoints.Center, ScreenManager.ReadyPoints.Center);
+            ScreenManager.changePivot(dialogRectTransform, ScreenManager.ReadyPoints.Center);
             dialogRectTransform.localScale = new Vector3(ScreenManager.pageScale, ScreenManager.pageScale, 1);
             guaranteeRectTransform.sizeDelta = new Vector2(ScreenManager.pageWidth, ScreenManager.pageHeight);
         }
@@ -54,7 +54,7 @@ namespace ir.mirenor.appche2.Guarantee
     {
         private void Start()
         {
-            touchMode = TouchMode.UP_NO_DRAG;
+            touchMode = TouchMode.Click;
             base.Start();
         }
 
