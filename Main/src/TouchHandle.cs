@@ -58,29 +58,29 @@ public class TouchHandle : MonoBehaviour
                 }
                 if (multiTouchObject != null)
                 {
-                    List<Vector2> Tpoints = new List<Vector2>();
+                    List<Vector2> touchPoints = new List<Vector2>();
                     foreach (Touch touch in Input.touches)
                     {
                         Vector2 touchPosition = Camera.main.ScreenToWorldPoint(touch.position);
-                        Tpoints.Add(touchPosition);
+                        touchPoints.Add(touchPosition);
                     }
                     // Points follow the order of Input.touches, one per finger, not only the
                     // fingers that hit the object.
-                    multiTouchObject.GetComponent<MultiTouchListener>().onTouchDown(Tpoints);
+                    multiTouchObject.GetComponent<MultiTouchListener>().onTouchDown(touchPoints);
                 }
             }
             else
             {
                 //Run onTouchMove to MultiTouch
-                List<Vector2> Tpoints = new List<Vector2>();
+                List<Vector2> touchPoints = new List<Vector2>();
                 foreach (Touch touch in Input.touches)
                 {
                     Vector2 touchPosition = Camera.main.ScreenToWorldPoint(touch.position);
-                    Tpoints.Add(touchPosition);
+                    touchPoints.Add(touchPosition);
                 }
                 // Points are sent every frame while two or more fingers stay down, even if none
                 // moved.
-                multiTouchObject.GetComponent<MultiTouchListener>().onTouchMove(Tpoints);
+                multiTouchObject.GetComponent<MultiTouchListener>().onTouchMove(touchPoints);
             }
         }
         else

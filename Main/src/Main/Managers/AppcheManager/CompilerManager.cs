@@ -10,9 +10,7 @@ namespace Main.Managers.AppcheManager
         /// </summary>
         public static Assembly assignScript(string dllAppPath)
         {
-            Assembly assembly = FilesManager.readSrc(dllAppPath);
-
-            return assembly;
+            return FilesManager.readSrc(dllAppPath);
         }
     }
 }

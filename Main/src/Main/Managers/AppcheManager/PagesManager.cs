@@ -63,9 +63,6 @@ namespace Main.Managers.AppcheManager
             idToPathPage["ir.mirenor.appche2.SubscribeProcess"] = "/Components/SubscribeProcess";
             idToPathPage["ir.mirenor.appche2.Invoice"] = "/Components/Invoice";
             idToPathPage["ir.mirenor.appche2.Error"] = "/Components/Error";
-            // CreditGuide is assigned twice with the same value; the second write only overwrites
-            // it.
-            idToPathPage["ir.mirenor.appche2.CreditGuide"] = "/Components/CreditGuide";
             idToPathPage["ir.mirenor.appche2.Guarantee"] = "/Components/Guarantee";
             idToPathPage["ir.mirenor.appche2.Tree"] = "/Components/Tree";
             idToPathPage["ir.mirenor.appche2.Settings"] = "/Components/Settings";
@@ -245,19 +242,19 @@ namespace Main.Managers.AppcheManager
         /// </summary>
         public static void startPage(Page page, string pagePath, object data = null, object result = null, bool isPlugin = true)
         {
-            var packageName = page.Package + ".Builder";
+            var builderTypeName = page.Package + ".Builder";
             Debug.Log("page : " + pagePath);
             Type builderType;
             if (Application.platform == RuntimePlatform.WindowsEditor && isPlugin == false)
             {
-                builderType = Type.GetType(packageName);
+                builderType = Type.GetType(builderTypeName);
             }
             else
             {
                 var filePath = pagePath + "/Dist/" + page.Package + ".dll";
                 filePath = filePath.Replace("\\", "/");
                 Assembly builderAssembly = CompilerManager.assignScript(filePath);
-                builderType = builderAssembly.GetType(packageName);
+                builderType = builderAssembly.GetType(builderTypeName);
             }
             // If builderType was not found, this call fails before the try block, so the
             // reflection errors below are the only ones that get logged.
@@ -267,20 +264,20 @@ namespace Main.Managers.AppcheManager
                 // The public fields Data and Result and the method Init are optional, set and
                 // called only when present. Data and Result are assigned before Init so Init can
                 // read them.
-                FieldInfo getAppcheData = builderType.GetField("Data");
-                if (getAppcheData != null)
+                FieldInfo dataField = builderType.GetField("Data");
+                if (dataField != null)
                 {
-                    getAppcheData.SetValue(newPage, data);
+                    dataField.SetValue(newPage, data);
                 }
-                FieldInfo getAppcheResult = builderType.GetField("Result");
-                if (getAppcheResult != null)
+                FieldInfo resultField = builderType.GetField("Result");
+                if (resultField != null)
                 {
-                    getAppcheResult.SetValue(newPage, result);
+                    resultField.SetValue(newPage, result);
                 }
-                MethodInfo getMethod = builderType.GetMethod("Init");
-                if (getMethod != null)
+                MethodInfo initMethod = builderType.GetMethod("Init");
+                if (initMethod != null)
                 {
-                    getMethod.Invoke(newPage, null);
+                    initMethod.Invoke(newPage, null);
                 }
             }
             catch (Exception exception)

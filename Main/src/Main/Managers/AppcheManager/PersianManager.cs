@@ -13,19 +13,19 @@ namespace Main.Managers.AppcheManager
         /// </summary>
         public static string toPersian(string input, bool doNumber = true)
         {
-            string restCharacter = rtlSupport.FixRTL(input);
+            string result = rtlSupport.FixRTL(input);
             if (doNumber == true)
-                restCharacter = toPersianNum(restCharacter);
-            return restCharacter;
+                result = toPersianNum(result);
+            return result;
         }
 
         /// <summary>
         /// Maps each ASCII digit 0-9 to its Persian form one by one; other characters pass through,
         /// for example "v12" becomes "v۱۲".
         /// </summary>
-        public static string toPersianNum(string persian)
+        public static string toPersianNum(string text)
         {
-            return persian
+            return text
                 .Replace("0", "۰")
                 .Replace("1", "۱")
                 .Replace("2", "۲")

@@ -123,18 +123,18 @@ namespace Main.Managers.ProjectsManager.Converter
                 var imageWidth = inputTexture.width;
                 // Integer halving of the height can shift the rect by half a pixel on odd sizes.
                 var calculatedY = inputTexture.height / 2 - imageHeight / 2;
-                var amountCropVerical = new Vector2(0, calculatedY);
-                var amountCropVericalFinal = new Vector2(imageWidth, imageHeight);
-                returnRect = new Rect(amountCropVerical, amountCropVericalFinal);
+                var cropPosition = new Vector2(0, calculatedY);
+                var cropSize = new Vector2(imageWidth, imageHeight);
+                returnRect = new Rect(cropPosition, cropSize);
             }
             else
             {
                 var imageWidth = inputTexture.height * targetAspect;
                 var imageHeight = inputTexture.height;
-                var amountCropHorizontel = (new Vector2(
+                var cropPosition = (new Vector2(
                     (inputTexture.width / 2 - imageWidth / 2), 0));
-                var amountCropHorizontelFinal = new Vector2( imageWidth,  imageHeight);
-                returnRect = new Rect(amountCropHorizontel, amountCropHorizontelFinal);
+                var cropSize = new Vector2( imageWidth,  imageHeight);
+                returnRect = new Rect(cropPosition, cropSize);
             }
             return returnRect;
         }
@@ -185,9 +185,9 @@ namespace Main.Managers.ProjectsManager.Converter
                     var c11 = sourcePixels[Mathf.CeilToInt(inputCoords.x) + sourceWidth * Mathf.CeilToInt(inputCoords.y)];
 
                     // Fractional parts of the source coordinate are the bilinear weights.
-                    var upLeft = new Vector2(Mathf.Repeat(inputCoords.x, 1f), Mathf.Repeat(inputCoords.y, 1f));
-                    croppedPixels[x + y * targetWidth] = Color.Lerp(Color.Lerp(c00, c01, upLeft.y),
-                        Color.Lerp(c10, c11, upLeft.y), upLeft.x);
+                    var weights = new Vector2(Mathf.Repeat(inputCoords.x, 1f), Mathf.Repeat(inputCoords.y, 1f));
+                    croppedPixels[x + y * targetWidth] = Color.Lerp(Color.Lerp(c00, c01, weights.y),
+                        Color.Lerp(c10, c11, weights.y), weights.x);
                 }
             }
 

@@ -27,7 +27,7 @@ namespace Main.Managers.ProjectsManager.Converter
         /// is skipped. A null subRoot means full screen.
         /// </summary>
         public static Page convert(string basePath, JObject pageData, string relativePath, Transform subRoot,
-            bool isEdior)
+            bool isEditor)
         {
             var page = new Page();
             page.Id = pageData["id"].Value<string>();
@@ -42,7 +42,7 @@ namespace Main.Managers.ProjectsManager.Converter
             string pageString = FilesManager.readText(basePath + relativePath + "/Ui/Fa.page");
             JObject pageJsonObject = JObject.Parse(pageString.Substring(pageString.IndexOf("{", System.StringComparison.Ordinal)));
             convertPageItems(basePath, page, page.View, null, pageJsonObject,
-                relativePath, subRoot == null, isEdior);
+                relativePath, subRoot == null, isEditor);
 
             return page;
         }
@@ -53,14 +53,14 @@ namespace Main.Managers.ProjectsManager.Converter
         /// </summary>
         public static int depth = -1;
 
-        private static void convertPageItems(string basePath, Page pagePage, GameObject itemGameObject,
-            GameObject itemGameObjectParent, JObject itemJson, string rootPath, bool isFullScreen, bool isEdior)
+        private static void convertPageItems(string basePath, Page page, GameObject itemGameObject,
+            GameObject itemGameObjectParent, JObject itemJson, string rootPath, bool isFullScreen, bool isEditor)
         {
             var isText = itemJson["type"].Value<string>().Equals("text");
             var isImage = itemJson["type"].Value<string>().Equals("image");
 
 
-            if (isEdior)
+            if (isEditor)
             {
                 // In the editor the passed placeholder is destroyed and replaced by a prefab of
                 // the item's type; anything not text or image becomes a group.
@@ -82,27 +82,27 @@ namespace Main.Managers.ProjectsManager.Converter
             BaseConvert.convertFrom(itemGameObject, itemJson["base"].Value<JObject>());
 
             // Only a full-screen page root outside the editor blocks touches beneath it.
-            if (itemGameObjectParent==null && isFullScreen && !isEdior)
+            if (itemGameObjectParent==null && isFullScreen && !isEditor)
             {
                 itemGameObject.AddComponent<Main.Managers.UiManager.BlockTouch>();
             }
 
             // Applied before text or image conversion so those read the final sizeDelta, then
             // again afterwards so their changes do not override stored layout.
-            RectTransformConvert.convert(itemGameObject, itemJson["rectTransform"].Value<JObject>(),isEdior);
+            RectTransformConvert.convert(itemGameObject, itemJson["rectTransform"].Value<JObject>(),isEditor);
             if (isText)
             {
                 TextConvert.convert(basePath, itemGameObject, itemJson["text"].Value<JObject>(),
-                    rootPath,isEdior,itemJson["base"]["opacity"].Value<float>());
+                    rootPath,isEditor,itemJson["base"]["opacity"].Value<float>());
             }
 
             if (isImage)
             {
                 ImageConvert.convert(basePath, itemGameObject, itemJson["sprite"].Value<JObject>(),
-                    rootPath,isEdior,itemJson["base"]["opacity"].Value<float>());
+                    rootPath,isEditor,itemJson["base"]["opacity"].Value<float>());
             }
 
-            RectTransformConvert.convert(itemGameObject, itemJson["rectTransform"].Value<JObject>(),isEdior);
+            RectTransformConvert.convert(itemGameObject, itemJson["rectTransform"].Value<JObject>(),isEditor);
 
             if (itemGameObjectParent != null)
             {
@@ -130,13 +130,13 @@ namespace Main.Managers.ProjectsManager.Converter
                 }
 
                 // The top item becomes the page view, replacing the object created by convert.
-                pagePage.View = itemGameObject;
+                page.View = itemGameObject;
                 depth--;
                 var tempPosition = itemGameObject.transform.localPosition;
                 itemGameObject.transform.localPosition = new Vector3(tempPosition.x,tempPosition.y,depth);
             }
 
-            pagePage.ObjectToJsonMap.Add(itemGameObject, itemJson);
+            page.ObjectToJsonMap.Add(itemGameObject, itemJson);
             JArray childsArray = itemJson["childs"].Value<JArray>();
 
             if (childsArray.Count > 0)
@@ -146,9 +146,9 @@ namespace Main.Managers.ProjectsManager.Converter
                 for (var i = childsArray.Count - 1; i >= 0; i--)
                 {
                     var childGameObject = new GameObject();
-                    convertPageItems(basePath,pagePage,
+                    convertPageItems(basePath,page,
                         childGameObject, itemGameObject,
-                        childsArray[i].Value<JObject>(), rootPath, isFullScreen,isEdior);
+                        childsArray[i].Value<JObject>(), rootPath, isFullScreen,isEditor);
                 }
             }
         }

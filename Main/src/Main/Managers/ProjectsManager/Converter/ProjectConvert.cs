@@ -29,8 +29,7 @@ namespace Main.Managers.ProjectsManager.Converter
             string projectString = FilesManager.readText(projectPath + "/info.project");
 
 
-            Project currentProject = convert(projectPath, JObject.Parse(projectString));
-            return currentProject;
+            return convert(projectPath, JObject.Parse(projectString));
         }
 
         /// <summary>

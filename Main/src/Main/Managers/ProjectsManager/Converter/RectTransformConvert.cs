@@ -58,7 +58,6 @@ namespace Main.Managers.ProjectsManager.Converter
             // posZ is read but z always comes from the shared depth counter.
             float posZ = apchRectTransformJson["posZ"].Value<float>();
 
-            var tempPosition = childRectTransform.localPosition;
             childRectTransform.localPosition = new Vector3(posX,-posY,PageConverter.depth);
             childRectTransform.sizeDelta = new Vector2(sizeDeltaX, sizeDeltaY);
 

@@ -69,13 +69,13 @@ public class TextConvert {
                 }
             }
 
-            string persianNumberInnerText = apchTextJson["text"].Value<string>();
+            string innerText = apchTextJson["text"].Value<string>();
             // The full conversion goes to label text, while an input placeholder keeps the raw
             // string.
-            string persianInnerText = PersianManager.toPersian(persianNumberInnerText, true);
+            string persianInnerText = PersianManager.toPersian(innerText, true);
             if (!isEditor) {
                 if (isInput) {
-                    childPlaceHolder.text = persianNumberInnerText;}
+                    childPlaceHolder.text = innerText;}
                 else {
                     childTmp.text = persianInnerText;}
             }
@@ -201,7 +201,7 @@ public class TextConvert {
         /// Rewrites the box's own text as Persian; textmesh is not used.
         /// </summary>
         public static void UpdateTextBox(TMP_InputField textbox, TMP_Text textmesh) {
-            textbox.text = PersianManager.toPersian(textbox.text.Clone().ToString(), true);
+            textbox.text = PersianManager.toPersian(textbox.text, true);
         }
     }
 }

@@ -32,8 +32,8 @@ namespace StreamingAsset.Unity.Main.Src.Managers.ServerManager
             StartCoroutine(HandleApiRequest(componentPath,  requestData,  onInit,  onError,onResult));
         }
         
-        public void requestFileHttp(string imageRelativePath, System.Action<UnityWebRequest> onInit, System.Action<string,string> onError, System.Action<DownloadHandler> onResult,System.Action<float> onProgress = null) {
-            StartCoroutine(HandleFileRequest(imageRelativePath, onInit, onError, onResult,onProgress));
+        public void requestFileHttp(string fileUrl, System.Action<UnityWebRequest> onInit, System.Action<string,string> onError, System.Action<DownloadHandler> onResult,System.Action<float> onProgress = null) {
+            StartCoroutine(HandleFileRequest(fileUrl, onInit, onError, onResult,onProgress));
         }
         
         /// <summary>
@@ -103,10 +103,10 @@ namespace StreamingAsset.Unity.Main.Src.Managers.ServerManager
             }
         }
         
-        IEnumerator HandleFileRequest(string imageRelativePath, System.Action<UnityWebRequest> onInit, System.Action<string,string> onError, System.Action<DownloadHandler>onResult,System.Action<float> onProgress) {
+        IEnumerator HandleFileRequest(string fileUrl, System.Action<UnityWebRequest> onInit, System.Action<string,string> onError, System.Action<DownloadHandler>onResult,System.Action<float> onProgress) {
 
             // The path is used as a full URL; nothing is prefixed.
-            UnityWebRequest www = UnityWebRequest.Get(imageRelativePath );
+            UnityWebRequest www = UnityWebRequest.Get(fileUrl );
             www.useHttpContinue = false;
             www.SetRequestHeader("Cache-Control", "no-cache");
 

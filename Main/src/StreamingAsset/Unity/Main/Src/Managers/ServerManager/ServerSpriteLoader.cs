@@ -26,10 +26,10 @@ namespace StreamingAsset.Unity.Main.Src.Managers.ServerManager
             
             // The pivot (0,1) anchors the sprite at its top-left, and 1 pixel per unit makes its
             // size equal the pixel size.
-            var weaponSprite = Sprite.Create(texture2D, new Rect(new Vector2(0, 0),
+            var sprite = Sprite.Create(texture2D, new Rect(new Vector2(0, 0),
                 new Vector2(texture2D.width, texture2D.height)), new Vector2(0,1f), 1.0f);
             spriteRenderer.size = new Vector2(texture2D.width,texture2D.height);
-            spriteRenderer.sprite = weaponSprite;
+            spriteRenderer.sprite = sprite;
             // Throws if the "PlaceHolder" child is already gone, for example when this is called a
             // second time.
             GameObject.Destroy(slideShowRectTransform.Find("PlaceHolder").gameObject);
