@@ -13,15 +13,15 @@ namespace App.Srcs
         /// The JObject is added before the ListChanged handler is attached, so that Add raises no
         /// logged event.
         /// </summary>
-        private BindingList<JObject> vv = new BindingList<JObject>();
+        private BindingList<JObject> jObjects = new BindingList<JObject>();
         private JObject jObject = new JObject();
         private int i =0 ;
 
         // Start is called before the first frame update
         void Start()
         {
-            vv.Add(jObject);
-            vv.ListChanged += listOfParts_ListChanged;
+            jObjects.Add(jObject);
+            jObjects.ListChanged += jObjects_ListChanged;
 
             data.Name = new System.Dynamic.ExpandoObject();
             data.Name.Title = new System.Dynamic.ExpandoObject();
@@ -35,7 +35,7 @@ namespace App.Srcs
 
 
 
-        private void listOfParts_ListChanged(object sender, ListChangedEventArgs e)
+        private void jObjects_ListChanged(object sender, ListChangedEventArgs e)
         {
             Debug.Log("hello : " + e.ListChangedType.ToString());
         }
