@@ -12,7 +12,7 @@ namespace ir.mirenor.appche2.CopyRight
         public static Builder copyRightBuilder;
         private RectTransform copyRightRectTransform, bgRectTransform, dialogRectTransform;
         private TextMeshPro desc1TextMeshPro, desc2TextMeshPro;
-        private RectTransform conRectTransform;
+        private RectTransform confirmRectTransform;
 
         private void Start()
         {
@@ -24,9 +24,9 @@ namespace ir.mirenor.appche2.CopyRight
             dialogRectTransform = copyRightRectTransform.Find("Dialog").GetComponent<RectTransform>();
             desc1TextMeshPro = dialogRectTransform.Find("Body/A").GetComponent<TextMeshPro>();
             desc2TextMeshPro = dialogRectTransform.Find("Body/B").GetComponent<TextMeshPro>();
-            conRectTransform = dialogRectTransform.Find("Footer/Confirm").GetComponent<RectTransform>();
+            confirmRectTransform = dialogRectTransform.Find("Footer/Confirm").GetComponent<RectTransform>();
 
-            conRectTransform.gameObject.AddComponent<ConfimClick>();
+            confirmRectTransform.gameObject.AddComponent<ConfimClick>();
             build();
         }
 
