@@ -39,8 +39,7 @@ private string appcheManagerPath = "/Main/Dist/ir.mirenor.appche2.Main.dll";
         }
         // Assembly.LoadFile needs an absolute path, so the module path is appended to the platform
         // base; a null base leaves only the relative module path, which LoadFile rejects.
-        Assembly assembly = Assembly.LoadFile(path);
-        return assembly;
+        return Assembly.LoadFile(path);
     }
 
     /// <summary>

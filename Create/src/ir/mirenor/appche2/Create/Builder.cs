@@ -106,8 +106,7 @@ namespace ir.mirenor.appche2.Create
             projectInfo["appcheVersion"] = 1;
 
             JArray pages = new JArray();
-            JObject pageInfoObj = pageInfo;
-            pages.Add(pageInfoObj);
+            pages.Add(pageInfo);
 
             projectInfo["pages"] = pages;
 
@@ -115,7 +114,7 @@ namespace ir.mirenor.appche2.Create
             JObject pathObj = new JObject();
             // The package entry is taken from the parsed plugin info; if that key is missing, the
             // value is null.
-            pathObj["package"] = pageInfoObj["package"];
+            pathObj["package"] = pageInfo["package"];
             pathObj["path"] = "/Page";
 
             paths.Add(pathObj);
@@ -123,17 +122,17 @@ namespace ir.mirenor.appche2.Create
             projectInfo["paths"] = paths;
 
             DateTime epochStart = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-            // Despite the name, this counts whole seconds since the Unix epoch, e.g.
-            // 1,700,000,000; the int cast overflows in 2038.
-            int nowMillsecond = (int)(DateTime.UtcNow - epochStart).TotalSeconds;
+            // Whole seconds since the Unix epoch, e.g. 1,700,000,000; the int cast overflows in
+            // 2038.
+            int nowSecond = (int)(DateTime.UtcNow - epochStart).TotalSeconds;
 
             // The folder name is that second count, moved on past a folder already taken, so two
             // projects created within the same second get a folder each.
-            while (System.IO.Directory.Exists(ResPaths.EXTERNAL_PATH() + "/Projects/" + nowMillsecond))
+            while (System.IO.Directory.Exists(ResPaths.EXTERNAL_PATH() + "/Projects/" + nowSecond))
             {
-                nowMillsecond++;
+                nowSecond++;
             }
-            string projectPath = ResPaths.EXTERNAL_PATH() + "/Projects/" + nowMillsecond;
+            string projectPath = ResPaths.EXTERNAL_PATH() + "/Projects/" + nowSecond;
 
             var directoryInfo = new System.IO.DirectoryInfo(projectPath);
             directoryInfo.Create();
