@@ -8,13 +8,13 @@ namespace ir.mirenor.appche2.CreditGuide
     {
         public static Builder creditGuideBuilder;
 
-        private RectTransform creditGuideRightRectTransform;
+        private RectTransform creditGuideRectTransform;
 
         private RectTransform bgRectTransform;
 
         private RectTransform dialogRectTransform;
 
-        private RectTransform conRectTransform;
+        private RectTransform confirmRectTransform;
 
         public Action<object> Result;
 
@@ -25,13 +25,13 @@ namespace ir.mirenor.appche2.CreditGuide
         private void Start()
         {
             creditGuideBuilder = this;
-            creditGuideRightRectTransform = GetComponent<RectTransform>();
-            bgRectTransform = creditGuideRightRectTransform.Find("Bg").GetComponent<RectTransform>();
-            dialogRectTransform = creditGuideRightRectTransform.Find("Dialog").GetComponent<RectTransform>();
+            creditGuideRectTransform = GetComponent<RectTransform>();
+            bgRectTransform = creditGuideRectTransform.Find("Bg").GetComponent<RectTransform>();
+            dialogRectTransform = creditGuideRectTransform.Find("Dialog").GetComponent<RectTransform>();
             // Child names must match the prefab exactly; a missing one makes Find return null.
-            conRectTransform = dialogRectTransform.Find("Footer/Confirm").GetComponent<RectTransform>();
+            confirmRectTransform = dialogRectTransform.Find("Footer/Confirm").GetComponent<RectTransform>();
 
-            conRectTransform.gameObject.AddComponent<ConfimClick>();
+            confirmRectTransform.gameObject.AddComponent<ConfimClick>();
 
             build();
         }
@@ -49,7 +49,7 @@ namespace ir.mirenor.appche2.CreditGuide
 
             // The dialog always scales, shrinking too; with a scale of 0.8 it is drawn at 80%.
             dialogRectTransform.localScale = new Vector3(ScreenManager.pageScale, ScreenManager.pageScale, 1);
-            creditGuideRightRectTransform.sizeDelta = new Vector2(ScreenManager.pageWidth, ScreenManager.pageHeight);
+            creditGuideRectTransform.sizeDelta = new Vector2(ScreenManager.pageWidth, ScreenManager.pageHeight);
         }
 
         public void onConfirmClick()

@@ -19,9 +19,9 @@ public class TurnOn : MonoBehaviour
     public void startApp()
     {
         // Assembly.LoadFile throws if the file is missing, so the manager is never added then.
-        Assembly creditGuideAssembly = readSrc(appcheManagerPath);
+        Assembly mainAssembly = readSrc(appcheManagerPath);
         // GetType returns null when the type name does not match, and AddComponent then fails.
-        gameObject.AddComponent(creditGuideAssembly.GetType("Main.Managers.AppcheManager.BaseManager"));
+        gameObject.AddComponent(mainAssembly.GetType("Main.Managers.AppcheManager.BaseManager"));
     }
 
     public Assembly readSrc(string appPath)
@@ -53,26 +53,26 @@ public class TurnOn : MonoBehaviour
     /// </summary>
     public static string FILES_PATH()
     {
-        string str = null;
+        string path = null;
 
         if (Application.platform == RuntimePlatform.Android)
         {
             // On Android this is a jar URL inside the package, not a plain file path.
-            str = "jar:file://" + Application.dataPath + "!/assets";
+            path = "jar:file://" + Application.dataPath + "!/assets";
         }
 
         if (Application.platform == RuntimePlatform.WindowsEditor)
         {
-            str = "C:/UnityProjects2019/Appche 2/Assets/StreamingAsset";
+            path = "C:/UnityProjects2019/Appche 2/Assets/StreamingAsset";
         }
 
         if (Application.platform == RuntimePlatform.WindowsPlayer)
         {
-            str = Application.dataPath + "/StreamingAssets";
+            path = Application.dataPath + "/StreamingAssets";
            
         }
 
-        return str;
+        return path;
     }
 
     public static string PROGRAM_PATH()
