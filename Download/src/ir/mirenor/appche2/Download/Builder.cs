@@ -7,87 +7,6 @@ using Main.Managers.AppcheManager;
 using Main.Managers.UiManager;
 using System;
 
-
-public class TurnOn : MonoBehaviour
-{
-    public enum AndroidPathMode
-    {
-        UNKNOWN, ASSET, FILES
-    }
-
-    private static AndroidPathMode androidPathMode = AndroidPathMode.UNKNOWN;
-
-    private string appcheManagerPath = "/Main/Dist/ir.mirenor.appche2.Main.dll";
-
-    void Start()
-    {
-        startApp();
-    }
-
-    public void startApp()
-    {
-        System.Reflection.Assembly appcheManagerAssembly = readSrc(appcheManagerPath);
-        gameObject.AddComponent(appcheManagerAssembly.GetType("Main.Managers.AppcheManager.BaseManager"));
-    }
-
-    public System.Reflection.Assembly readSrc(string appPath)
-    {
-        string path = UNITY_PATH() + appPath;
-        // On Android the path is a jar URL inside the APK, which LoadFile cannot open, so its
-        // bytes are read through WWW, as FilesManager.readText reads such paths.
-        if (path.StartsWith("jar:"))
-        {
-            WWW www = new WWW(path);
-            while (!www.isDone)
-            {
-            }
-            return System.Reflection.Assembly.Load(www.bytes);
-        }
-        return System.Reflection.Assembly.LoadFile(path);
-    }
-
-    #region UnityPath
-
-    public static string FILES_PATH()
-    {
-        string path = null;
-        if (Application.platform == RuntimePlatform.Android)
-        {
-            path = "jar:file://" + Application.dataPath + "!/assets";
-        }
-
-        if (Application.platform == RuntimePlatform.WindowsEditor)
-        {
-            path = "C:/UnityProjects2019/Appche 2/Assets/StreamingAsset";
-        }
-
-        if (Application.platform == RuntimePlatform.WindowsPlayer)
-        {
-            path = Application.dataPath + "/StreamingAssets";
-        }
-
-        return path;
-    }
-
-    public static string PROGRAM_PATH()
-    {
-        return FILES_PATH() + string.Empty;
-    }
-
-    public static string UNITY_PATH()
-    {
-        if (Application.platform == RuntimePlatform.WindowsEditor)
-        {
-            return FILES_PATH() + "/Unity";
-        }
-
-        return PROGRAM_PATH() + "/Unity";
-    }
-
-    #endregion
-}
-
-
 namespace ir.mirenor.appche2.Download
 {
     public class Builder : AppcheBehaviour
@@ -95,7 +14,7 @@ namespace ir.mirenor.appche2.Download
         public static Builder downloadBuilder;
 
         private RectTransform bgRectTransform;
-        private RectTransform createRectTransform;
+        private RectTransform downloadRectTransform;
 
         private RectTransform dialogRectTransform;
 
@@ -128,11 +47,11 @@ namespace ir.mirenor.appche2.Download
 
             done = false;
 
-            this.createRectTransform = GetComponent<RectTransform>();
+            this.downloadRectTransform = GetComponent<RectTransform>();
 
-            this.bgRectTransform = this.createRectTransform.Find("Bg").GetComponent<RectTransform>();
+            this.bgRectTransform = this.downloadRectTransform.Find("Bg").GetComponent<RectTransform>();
 
-            this.dialogRectTransform = this.createRectTransform.Find("Dialog").GetComponent<RectTransform>();
+            this.dialogRectTransform = this.downloadRectTransform.Find("Dialog").GetComponent<RectTransform>();
 
             this.titleTextMeshPro = this.dialogRectTransform.Find("Header/Title").GetComponent<TextMeshPro>();
 
@@ -167,32 +86,32 @@ namespace ir.mirenor.appche2.Download
             this.dialogRectTransform.localScale = new Vector3(
                 ScreenManager.pageScale, ScreenManager.pageScale, 1f);
 
-            this.createRectTransform.sizeDelta = new Vector2(ScreenManager.pageWidth, ScreenManager.pageHeight);
+            this.downloadRectTransform.sizeDelta = new Vector2(ScreenManager.pageWidth, ScreenManager.pageHeight);
 
 
             this.inputData = ((JObject)Data);
 
             onProgress(0f);
 
-            StreamingAsset.Unity.Main.Src.Managers.ServerManager.ServerManager._instance.requestFileHttp(this.inputData["shot"].Value<string>(), shot => this.shotWww = shot, onSlideShowLoadImageError, onSlideShowLoadImageResult, null);
+            StreamingAsset.Unity.Main.Src.Managers.ServerManager.ServerManager._instance.requestFileHttp(this.inputData["shot"].Value<string>(), shot => this.shotWww = shot, onShotError, onShotResult, null);
                 
 
                 StreamingAsset.Unity.Main.Src.Managers.ServerManager.ServerManager._instance.requestFileHttp(this.inputData["download"].Value<string>(), this.onInit, this.onError, this.onResult, this.onProgress);
         }
 
-        public void onSlideShowLoadImageError(string errorCode, string errorMsg)
+        public void onShotError(string errorCode, string errorMsg)
         {
             Debug.Log("errorCode : " + errorCode);
         }
 
-        public void onSlideShowLoadImageResult(DownloadHandler downloadHandler)
+        public void onShotResult(DownloadHandler downloadHandler)
         {
             Texture2D downloadedImage = new Texture2D(1, 1);
             downloadedImage.LoadImage(downloadHandler.data);
             Destroy(this.shotRectTransform.Find("PlaceHolder").gameObject);
-            Sprite s = Sprite.Create(downloadedImage, new Rect(new Vector2(0f, 0f), new Vector2(downloadedImage.width, downloadedImage.height)), new Vector2(0.5f, 1f), 1);
+            Sprite sprite = Sprite.Create(downloadedImage, new Rect(new Vector2(0f, 0f), new Vector2(downloadedImage.width, downloadedImage.height)), new Vector2(0.5f, 1f), 1);
             this.shotPicSpriteRenderer.size = new Vector2(downloadedImage.width, downloadedImage.height);
-            this.shotPicSpriteRenderer.sprite = s;
+            this.shotPicSpriteRenderer.sprite = sprite;
         }
 
         public void showProgress()
@@ -270,8 +189,7 @@ namespace ir.mirenor.appche2.Download
                 Directory.CreateDirectory(Path.GetDirectoryName(zipPath));
             }
 
-            byte[] results = downloadHandler.data;
-            File.WriteAllBytes(zipPath, results);
+            File.WriteAllBytes(zipPath, downloadHandler.data);
 
             FilesManager.unzip(zipPath, pluginPath);
 
