@@ -96,9 +96,9 @@ namespace ir.mirenor.appche2.Editors
             RectTransform optionsRect = ((RectTransform)transform.Find("Options"));
             Transform sceneTransform = editorGameObject.transform.Find("Scene");
             optionsRect.SetParent(sceneTransform.Find("Editing"));
-            Vector3 editorOld2 = optionsRect.transform.localPosition;
+            Vector3 optionsOld = optionsRect.transform.localPosition;
             optionsRect.transform.localPosition =
-                new Vector3(editorOld2.x, editorOld2.y, -100);
+                new Vector3(optionsOld.x, optionsOld.y, -100);
 
 
             ScreenManager.changePivot(optionsRect, ScreenManager.ReadyPoints.BottomRight);
@@ -165,9 +165,8 @@ namespace ir.mirenor.appche2.Editors
 
 
             Vector3[] pageRectWorldCorners = new Vector3[4];
-            RectTransform test = (RectTransform)pageRectTransform.transform;
             //use world position of corners, lets find best coordinate with corner position
-            test.GetWorldCorners(pageRectWorldCorners);
+            pageRectTransform.GetWorldCorners(pageRectWorldCorners);
 
             for (int i = 0; i < pageRectWorldCorners.Length; i++)
             {
@@ -296,8 +295,6 @@ namespace ir.mirenor.appche2.Editors
 
             var touchVector = touchCenter - startTouchCenter;
 
-            var touchCenterScreen = (touchPoints[0] + touchPoints[1]) / 2f;
-
             // Scale follows finger spread, e.g. start scale 2, distance growing from 100 to 150
             // gives 3.
             float newScale = this.startScale * (currentDistance / startDistance);
@@ -346,7 +343,7 @@ namespace ir.mirenor.appche2.Editors
 
                 if (rootObject.name.Equals("Camera"))
                 {
-                    cameraGameObject = rootObject.GetComponent<Camera>();
+                    sceneCamera = rootObject.GetComponent<Camera>();
                 }
             }
 
@@ -386,7 +383,7 @@ namespace ir.mirenor.appche2.Editors
 
         }
 
-        private Camera cameraGameObject;
+        private Camera sceneCamera;
 
         public void onSettingsResult(object action)
         {
@@ -396,7 +393,7 @@ namespace ir.mirenor.appche2.Editors
             {
                 List<object> list = new List<object>();
 
-                list.Add(cameraGameObject);
+                list.Add(sceneCamera);
                 list.Add(pageRectTransform.gameObject);
 
                   
@@ -485,7 +482,7 @@ namespace ir.mirenor.appche2.Editors
         /// </summary>
         public void makeEditable(Transform transform)
         {
-            ElementManager selectable = transform.gameObject.AddComponent<ElementManager>();
+            transform.gameObject.AddComponent<ElementManager>();
 
             for (int i = 0; i < transform.childCount; i++)
             {

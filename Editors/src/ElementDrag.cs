@@ -15,8 +15,8 @@ namespace ir.mirenor.appche2.Editors
 
         List<Transform> startParents = new List<Transform>();
         List<Transform> startItems = new List<Transform>();
-        List<Vector2> startTouchs = new List<Vector2>();
-        List<Vector3> startPosis = new List<Vector3>();
+        List<Vector2> startTouches = new List<Vector2>();
+        List<Vector3> startPositions = new List<Vector3>();
 
         // Start is called before the first frame update
         void Start()
@@ -30,8 +30,8 @@ namespace ir.mirenor.appche2.Editors
             // moves do nothing.
             startParents.Clear();
             startItems.Clear();
-            startTouchs.Clear();
-            startPosis.Clear();
+            startTouches.Clear();
+            startPositions.Clear();
             if (AppcheManager.DataManager.appcheData.editor.current.page.selections.GetType() == typeof(BindingList<GameObject>))
             {
                 // The loop reads this copy, so changes to the live selection during setup do not
@@ -43,8 +43,8 @@ namespace ir.mirenor.appche2.Editors
                     {
                         startParents.Add(selections[i].transform.parent);
                         startItems.Add(selections[i].transform);
-                        startTouchs.Add(touchPoint);
-                        startPosis.Add(selections[i].transform.position);
+                        startTouches.Add(touchPoint);
+                        startPositions.Add(selections[i].transform.position);
                     }
                 }
                 else
@@ -53,18 +53,18 @@ namespace ir.mirenor.appche2.Editors
                     RectTransform rectTransform = (RectTransform)Builder.pagesObjects[Builder.currentPageIndex].View.transform;
                     startParents.Add(rectTransform.parent);
                     startItems.Add(rectTransform);
-                    startTouchs.Add(touchPoint);
-                    startPosis.Add(rectTransform.position);
+                    startTouches.Add(touchPoint);
+                    startPositions.Add(rectTransform.position);
                 }
             }
         }
         public override void onTouchMove(Vector2 touchPoint)
         {
-            for (int i = 0; i < startTouchs.Count; i++)
+            for (int i = 0; i < startTouches.Count; i++)
             {
                 // Every entry stores the same touch point, so all items shift by the same amount.
-                Vector2 dif = touchPoint - startTouchs[i];
-                startItems[i].position = ScreenManager.moveByVector2(startPosis[i], dif);
+                Vector2 dif = touchPoint - startTouches[i];
+                startItems[i].position = ScreenManager.moveByVector2(startPositions[i], dif);
             }
         }
 

@@ -113,8 +113,6 @@ namespace ir.mirenor.appche2.Editors.Pins
 
         public override void onTouchMove(Vector2 touchPoint)
         {
-            var elementZ = elementRectTransform.position.z;
-            var touchPointVector3 = new Vector3(touchPoint.x, touchPoint.y, elementZ);
             // Only the pin point moves with the touch; it keeps the pin's own depth rather than
             // the element's.
             pinPoint.position = new Vector3(touchPoint.x, touchPoint.y, transform.position.z);
@@ -132,9 +130,8 @@ namespace ir.mirenor.appche2.Editors.Pins
         private void Update()
         {
             Vector3 pinPointPosition = pinPoint.position;
-            var transform1 = transform;
-            transform1.position = new Vector3(pinPointPosition.x, pinPointPosition.y,
-                transform1.position.z);
+            transform.position = new Vector3(pinPointPosition.x, pinPointPosition.y,
+                transform.position.z);
             pinPoint.hasChanged = false;
         }
 

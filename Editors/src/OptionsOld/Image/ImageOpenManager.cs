@@ -60,9 +60,9 @@ namespace ir.mirenor.appche2.Editors.OptionsOld.Image
                 .Find("Right");
             flipXLeftRectTransform = (RectTransform) flipXRectTransform
                 .Find("Left");
-            var imageOptionClick1 = flipXRectTransform.gameObject
+            var flipXOptionClick = flipXRectTransform.gameObject
                 .AddComponent<ImageOptionClick>();
-            imageOptionClick1.imageClickType = ImageClickType.FLIP_X;
+            flipXOptionClick.imageClickType = ImageClickType.FLIP_X;
 
             flipYRectTransform = (RectTransform) flipRectTransform
                 .Find("Ver");
@@ -70,9 +70,9 @@ namespace ir.mirenor.appche2.Editors.OptionsOld.Image
                 .Find("Top");
             flipYBottomRectTransform = (RectTransform) flipYRectTransform
                 .Find("Bottom");
-            var imageOptionClick2 = flipYRectTransform.gameObject
+            var flipYOptionClick = flipYRectTransform.gameObject
                 .AddComponent<ImageOptionClick>();
-            imageOptionClick2.imageClickType = ImageClickType.FLIP_Y;
+            flipYOptionClick.imageClickType = ImageClickType.FLIP_Y;
         }
 
         public void updateSpriteRenderer(SpriteRenderer spriteRenderer)
@@ -123,9 +123,9 @@ namespace ir.mirenor.appche2.Editors.OptionsOld.Image
         /// </summary>
         public void updateFlipX(bool toggle)
         {
-            var a = spriteRenderer.flipX;
-            var b = toggle ? !a : a;
-            if (b)
+            var flipped = spriteRenderer.flipX;
+            var flip = toggle ? !flipped : flipped;
+            if (flip)
             {
                 spriteRenderer.flipX = true;
                 flipXRightRectTransform.gameObject.SetActive(true);
@@ -141,9 +141,9 @@ namespace ir.mirenor.appche2.Editors.OptionsOld.Image
 
         public void updateFlipY(bool toggle)
         {
-            var a = spriteRenderer.flipY;
-            var b = toggle ? !a : a;
-            if (b)
+            var flipped = spriteRenderer.flipY;
+            var flip = toggle ? !flipped : flipped;
+            if (flip)
             {
                 spriteRenderer.flipY = true;
                 flipYBottomRectTransform.gameObject.SetActive(true);
@@ -163,7 +163,6 @@ namespace ir.mirenor.appche2.Editors.OptionsOld.Image
         /// </summary>
         public void onImagePicked(string path)
         {
-            var spriteSize = spriteRenderer.size;
             var texture2d = FilesManager.readImage
                 ("file://" + path);
             var rect = ImageConvert.cropSpriteRect(texture2d, spriteRenderer);

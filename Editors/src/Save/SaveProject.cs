@@ -39,25 +39,25 @@ namespace ir.mirenor.appche2.Editors.Save
         /// Every selected object must be a key in ObjectToJsonMap of the first page, or the indexer
         /// throws.
         /// </summary>
-        public void updateDataAndPos(List<GameObject> selecteds)
+        public void updateDataAndPos(List<GameObject> selectedItems)
         {
-            foreach (GameObject selected in selecteds)
+            foreach (GameObject selected in selectedItems)
             {
-                RectTransform selectedRectTransformSelected = (RectTransform)selected.transform;
-                Transform parent = selectedRectTransformSelected.parent;
+                RectTransform selectedRectTransform = (RectTransform)selected.transform;
+                Transform parent = selectedRectTransform.parent;
                 JObject modifiedChild = Builder.editorsBuilder.project.Pages[0].ObjectToJsonMap[selected];
                 JObject rectTransform = modifiedChild["rectTransform"].Value<JObject>();
                 // Reparents temporarily to the page view so anchoredPosition and sizeDelta are
                 // measured relative to the page instead of a nested parent. The original parent is
                 // restored afterwards.
-                selectedRectTransformSelected.SetParent(Builder.editorsBuilder.project.Pages[0].View.transform );
-                rectTransform["horInfo"]["XL"] = selectedRectTransformSelected.anchoredPosition.x;
-                rectTransform["horInfo"]["WR"] = selectedRectTransformSelected.sizeDelta.x;
+                selectedRectTransform.SetParent(Builder.editorsBuilder.project.Pages[0].View.transform );
+                rectTransform["horInfo"]["XL"] = selectedRectTransform.anchoredPosition.x;
+                rectTransform["horInfo"]["WR"] = selectedRectTransform.sizeDelta.x;
                 // The stored Y is negated, e.g. an anchoredPosition.y of -120 is saved as YT 120.
-                rectTransform["verInfo"]["YT"] = -selectedRectTransformSelected.anchoredPosition.y;
-                rectTransform["verInfo"]["HB"] = selectedRectTransformSelected.sizeDelta.y;
+                rectTransform["verInfo"]["YT"] = -selectedRectTransform.anchoredPosition.y;
+                rectTransform["verInfo"]["HB"] = selectedRectTransform.sizeDelta.y;
 
-                selectedRectTransformSelected.SetParent(parent);
+                selectedRectTransform.SetParent(parent);
             }
         }
     }
