@@ -52,9 +52,7 @@ public class TurnOn : MonoBehaviour
 
     public static string PROGRAM_PATH()
     {
-        string result = FILES_PATH() + String.Empty;
-       
-        return result;
+        return FILES_PATH() + String.Empty;
     }
 
     public static string UNITY_PATH()
