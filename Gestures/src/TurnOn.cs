@@ -51,22 +51,22 @@ public class TurnOn : MonoBehaviour
 
         // This stays null on any platform not checked below, and concatenating null then gives
         // just the suffix.
-        string val = null;
+        string path = null;
         if (Application.platform == RuntimePlatform.Android)
         {
             // On Android, streaming assets sit inside the APK, so they are addressed through a jar
             // URL.
-            val = "jar:file://" + Application.dataPath + "!/assets";
+            path = "jar:file://" + Application.dataPath + "!/assets";
         }
         if (Application.platform == RuntimePlatform.WindowsEditor)
         {
-            val = "C:/UnityProjects2019/Appche 2/Assets/StreamingAsset";
+            path = "C:/UnityProjects2019/Appche 2/Assets/StreamingAsset";
         }
         if (Application.platform == RuntimePlatform.WindowsPlayer)
         {
-            val = Application.dataPath + "/StreamingAssets";
+            path = Application.dataPath + "/StreamingAssets";
         }
-        return val;
+        return path;
     }
 
     public static string PROGRAM_PATH()

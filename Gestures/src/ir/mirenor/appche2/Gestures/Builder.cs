@@ -45,8 +45,8 @@ namespace ir.mirenor.appche2.Gestures
 
             // Anchors and pivot are reset before scaling because localScale is applied about the
             // pivot.
-            Main.Managers.UiManager.ScreenManager.changeAnchors(dialogRectTransform, 0, 0);
-            Main.Managers.UiManager.ScreenManager.changePivot(dialogRectTransform, 0);
+            Main.Managers.UiManager.ScreenManager.changeAnchors(dialogRectTransform, Main.Managers.UiManager.ScreenManager.ReadyPoints.TopLeft, Main.Managers.UiManager.ScreenManager.ReadyPoints.TopLeft);
+            Main.Managers.UiManager.ScreenManager.changePivot(dialogRectTransform, Main.Managers.UiManager.ScreenManager.ReadyPoints.TopLeft);
             // The dialog only ever shrinks, e.g. pageScale 0.8 draws it at 80% so it fits; at 1 or
             // above it stays full size.
             if (Main.Managers.UiManager.ScreenManager.pageScale < 1)
