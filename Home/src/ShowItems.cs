@@ -112,14 +112,14 @@ namespace ir.mirenor.appche2.Home
 				{
 					row_i["title"] = "قالب‌های دانلود شده";
 					row_i["items"] = this.getTwoNewDownload();
-					RectTransform row_i_Rect = this.getRow(row_i, true);
-					row_i_Rect.SetParent(this.scrollContent);
+					RectTransform downloadRowRect = this.getRow(row_i, true);
+					downloadRowRect.SetParent(this.scrollContent);
 
-					ScreenManager.changeY(row_i_Rect,0-currentHeight);
-					row_i_Rect.localScale = new Vector3(1,1,1);
-					row_i_Rect.localPosition = new Vector3(26,row_i_Rect.localPosition.y,row_i_Rect.localPosition.z);
-					totalHeight+=marginTop+row_i_Rect.sizeDelta.y;
-					currentHeight+=marginTop+row_i_Rect.sizeDelta.y;
+					ScreenManager.changeY(downloadRowRect,0-currentHeight);
+					downloadRowRect.localScale = new Vector3(1,1,1);
+					downloadRowRect.localPosition = new Vector3(26,downloadRowRect.localPosition.y,downloadRowRect.localPosition.z);
+					totalHeight+=marginTop+downloadRowRect.sizeDelta.y;
+					currentHeight+=marginTop+downloadRowRect.sizeDelta.y;
 
 					continue;
 				}
@@ -129,14 +129,14 @@ namespace ir.mirenor.appche2.Home
 					continue;
 				}
 
-				RectTransform row_i_Rect_ = this.getRow(row_i, false);
-				row_i_Rect_.SetParent(this.scrollContent);
+				RectTransform rowRect = this.getRow(row_i, false);
+				rowRect.SetParent(this.scrollContent);
 
-				ScreenManager.changeY(row_i_Rect_,-currentHeight);
-				row_i_Rect_.localScale = new Vector3(1,1,1);
-				row_i_Rect_.localPosition = new Vector3(26,row_i_Rect_.localPosition.y,row_i_Rect_.localPosition.z);
-				totalHeight+=marginTop+row_i_Rect_.sizeDelta.y;
-				currentHeight+=marginTop+row_i_Rect_.sizeDelta.y;
+				ScreenManager.changeY(rowRect,-currentHeight);
+				rowRect.localScale = new Vector3(1,1,1);
+				rowRect.localPosition = new Vector3(26,rowRect.localPosition.y,rowRect.localPosition.z);
+				totalHeight+=marginTop+rowRect.sizeDelta.y;
+				currentHeight+=marginTop+rowRect.sizeDelta.y;
 			}
 
 			// Total is slideshow height plus, for each shown row, gap plus height, plus one
@@ -298,18 +298,18 @@ namespace ir.mirenor.appche2.Home
 			// A price of 0 means free; the price label shows the word for free and no currency
 			// label.
 			int pluginItemData_priceInt = pluginItemData["price"].Value<int>();
-			string cancel = null;
+			string priceText = null;
 			if(pluginItemData_priceInt == 0)
 			{
-				cancel = PersianManager.toPersian("رایگان",false) ;
+				priceText = PersianManager.toPersian("رایگان",false) ;
 				priceCount.fontSize = 210;
 			}
 			else
 			{
 				// "#,#" adds thousands separators, e.g. 12500 becomes 12,500.
-				cancel = PersianManager.toPersian(string.Format("{0:#,#}",pluginItemData_priceInt)) ;
+				priceText = PersianManager.toPersian(string.Format("{0:#,#}",pluginItemData_priceInt)) ;
 			}
-			priceCount.text = cancel;
+			priceCount.text = priceText;
 			// For downloaded items this overrides the price text, but the currency label still
 			// follows the price.
 			if(isDownloaded) priceCount.text = PersianManager.toPersian("دانلود شـده",false) ;

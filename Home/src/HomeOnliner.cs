@@ -21,13 +21,12 @@ namespace ir.mirenor.appche2.Home
         private RectTransform downloadedDesc;
 
         /// <summary>
-        /// The parameter is the home root, not a scroll view; Progress must be a direct child of
-        /// it.
+        /// Progress must be a direct child of the home root.
         /// </summary>
-        public HomeOnliner(RectTransform scrollView)
+        public HomeOnliner(RectTransform homeRectTransform)
         {
 
-            progressRectTransform = scrollView.Find("Progress").GetComponent<RectTransform>();
+            progressRectTransform = homeRectTransform.Find("Progress").GetComponent<RectTransform>();
             progressLoading = progressRectTransform.Find("Loading").GetComponent<RectTransform>();
             progressError = progressRectTransform.Find("Error").GetComponent<RectTransform>();
             errorDesc = progressError.Find("Desc").GetComponent<TextMeshPro>();

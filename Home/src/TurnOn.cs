@@ -41,8 +41,7 @@ public class TurnOn : MonoBehaviour
             }
             return Assembly.Load(www.bytes);
         }
-        Assembly assembly = Assembly.LoadFile(path);
-        return assembly;
+        return Assembly.LoadFile(path);
     }
 
     /// <summary>

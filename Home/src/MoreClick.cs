@@ -29,8 +29,7 @@ namespace ir.mirenor.appche2.Home
         public void needRefresh(object result)
         {
             Builder.homeBuilder.gameObject.SetActive(true);
-            bool result1 = (bool)result;
-            if (result1)
+            if ((bool)result)
             {
                 Builder.homeBuilder.homeOnliner.loadHomeData();
             }
