@@ -97,21 +97,21 @@ namespace ir.mirenor.appche2.Invoice
             // The amount is integer-divided by ten before grouping, so 125000 shows as 12,500 and
             // 7 shows as an empty string under "#,#". The result is passed through toPersian once
             // here and again on each assignment.
-            string _price = Main.Managers.AppcheManager.PersianManager.toPersian(String.Format("{0:#,#}", invoice["amount"].Value<int>()/10), true);
-            priceBoxTextMeshPro.text = Main.Managers.AppcheManager.PersianManager.toPersian(_price);
+            string price = Main.Managers.AppcheManager.PersianManager.toPersian(String.Format("{0:#,#}", invoice["amount"].Value<int>()/10), true);
+            priceBoxTextMeshPro.text = Main.Managers.AppcheManager.PersianManager.toPersian(price);
             /*Setting*/
             factorNumTextMeshPro.text = Main.Managers.AppcheManager.PersianManager.toPersian(invoice["num"].Value<string>());
             statusTextTextMeshPro.text = Main.Managers.AppcheManager.PersianManager.toPersian(invoice["status"].Value<string>());
             /*Bill*/
-            unitPriceTextMeshPro.text = Main.Managers.AppcheManager.PersianManager.toPersian(_price);
-            totalPriceTextMeshPro.text = Main.Managers.AppcheManager.PersianManager.toPersian(_price);
+            unitPriceTextMeshPro.text = Main.Managers.AppcheManager.PersianManager.toPersian(price);
+            totalPriceTextMeshPro.text = Main.Managers.AppcheManager.PersianManager.toPersian(price);
             descTextMeshPro.text = Main.Managers.AppcheManager.PersianManager.toPersian(invoice["description"].Value<string>());
             /* payment button text */
-            string _method = invoice["method"].Value<string>();
+            string method = invoice["method"].Value<string>();
             // Any method other than CASH or CREDIT leaves the button title as it was in the scene.
-            if (_method.Equals("CASH"))
+            if (method.Equals("CASH"))
                 buttonTextTextMeshPro.text = Main.Managers.AppcheManager.PersianManager.toPersian("پرداخت نقدی");
-            if (_method.Equals("CREDIT"))
+            if (method.Equals("CREDIT"))
                 buttonTextTextMeshPro.text = Main.Managers.AppcheManager.PersianManager.toPersian("اعمال پرداخت نسیه");
         }
 

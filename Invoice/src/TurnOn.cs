@@ -17,10 +17,10 @@ public class TurnOn : MonoBehaviour
 
     public void startApp()
     {
-        Assembly s = readSrc(appcheManagerPath);
+        Assembly assembly = readSrc(appcheManagerPath);
         // The component type is looked up by full name in the loaded assembly, so it must match
         // that assembly's namespace and class exactly.
-        this.gameObject.AddComponent(s.GetType("Main.Managers.AppcheManager.BaseManager"));
+        this.gameObject.AddComponent(assembly.GetType("Main.Managers.AppcheManager.BaseManager"));
     }
 
     public Assembly readSrc(string appPath)
