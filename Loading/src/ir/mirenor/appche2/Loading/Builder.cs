@@ -13,7 +13,7 @@ namespace ir.mirenor.appche2.Loading
         public static Builder loadingBuilder;
         RectTransform loadingRectTransform;
         RectTransform bgRectTransform;
-        RectTransform placeHolderRectTransform;
+        RectTransform progressRectTransform;
         
         public object Data;
 
@@ -25,7 +25,7 @@ namespace ir.mirenor.appche2.Loading
 
             loadingRectTransform = GetComponent<RectTransform>();
             bgRectTransform = loadingRectTransform.Find("Bg").GetComponent<RectTransform>();
-            placeHolderRectTransform = loadingRectTransform.Find("Progress").GetComponent<RectTransform>();
+            progressRectTransform = loadingRectTransform.Find("Progress").GetComponent<RectTransform>();
             
             build();
         }
@@ -40,9 +40,9 @@ namespace ir.mirenor.appche2.Loading
             
             // Centring anchors and pivot first makes the scale below and the spin in Update happen
             // around the middle.
-            ScreenManager.changeAnchors(placeHolderRectTransform, ScreenManager.ReadyPoints.Center, ScreenManager.ReadyPoints.Center);
-            ScreenManager.changePivot(placeHolderRectTransform, ScreenManager.ReadyPoints.Center);
-            placeHolderRectTransform.localScale = new Vector3(ScreenManager.pageScale, ScreenManager.pageScale, 1.0f);
+            ScreenManager.changeAnchors(progressRectTransform, ScreenManager.ReadyPoints.Center, ScreenManager.ReadyPoints.Center);
+            ScreenManager.changePivot(progressRectTransform, ScreenManager.ReadyPoints.Center);
+            progressRectTransform.localScale = new Vector3(ScreenManager.pageScale, ScreenManager.pageScale, 1.0f);
 
             loadingRectTransform.sizeDelta = new Vector2(ScreenManager.pageWidth, ScreenManager.pageHeight);
 
@@ -54,7 +54,7 @@ namespace ir.mirenor.appche2.Loading
         {
             // Spins the progress indicator at 500 degrees per second independent of frame rate,
             // e.g. 10 degrees at 50 fps.
-            placeHolderRectTransform.transform.Rotate(Vector3.forward, 500.0f * Time.deltaTime);
+            progressRectTransform.transform.Rotate(Vector3.forward, 500.0f * Time.deltaTime);
         }
 
         IEnumerator goToEditor(){
