@@ -101,24 +101,24 @@ namespace ir.mirenor.appche2.Menu
             #region page 1
             var pageNum = 0;
             // Each page is one screen wide, so page n sits at x = n * pageWidth.
-            var count = ScreenManager.pageWidth;
-            GameObject go0 = PagesManager.addSubPage("ir.mirenor.appche2.Projects", scrollRectTransform).View;
-            RectTransform r0 = (RectTransform)go0.transform;
-            r0.sizeDelta = scrollRectTransform.sizeDelta;
+            var pageWidth = ScreenManager.pageWidth;
+            GameObject projectsView = PagesManager.addSubPage("ir.mirenor.appche2.Projects", scrollRectTransform).View;
+            RectTransform projectsRect = (RectTransform)projectsView.transform;
+            projectsRect.sizeDelta = scrollRectTransform.sizeDelta;
             // Reparented after sizing so the page moves with Content when the pager scrolls.
-            r0.SetParent(contentRectTransform);
-            go0.transform.localPosition = new Vector3(pageNum * count, 0, go0.transform.localPosition.z);
+            projectsRect.SetParent(contentRectTransform);
+            projectsView.transform.localPosition = new Vector3(pageNum * pageWidth, 0, projectsView.transform.localPosition.z);
             pageNum++;
             #endregion page 1
             #region page 2
-            GameObject go1 = PagesManager.addSubPage("ir.mirenor.appche2.Home", scrollRectTransform).View;
-            RectTransform r1 = (RectTransform)go1.transform;
-            r1.sizeDelta = scrollRectTransform.sizeDelta;
-            r1.SetParent(contentRectTransform);
-            go1.transform.localPosition = new Vector3(pageNum * count, 0, go1.transform.localPosition.z);
+            GameObject homeView = PagesManager.addSubPage("ir.mirenor.appche2.Home", scrollRectTransform).View;
+            RectTransform homeRect = (RectTransform)homeView.transform;
+            homeRect.sizeDelta = scrollRectTransform.sizeDelta;
+            homeRect.SetParent(contentRectTransform);
+            homeView.transform.localPosition = new Vector3(pageNum * pageWidth, 0, homeView.transform.localPosition.z);
             #endregion page 2
             // pageNum is 1 here, so Content spans two pages, e.g. 720 wide pages give 1440.
-            contentRectTransform.sizeDelta = new Vector2(count * (pageNum + 1), contentRectTransform.sizeDelta.y);
+            contentRectTransform.sizeDelta = new Vector2(pageWidth * (pageNum + 1), contentRectTransform.sizeDelta.y);
             if (hasData)
             {
                 contentRectTransform.localPosition = new Vector3(0 * scrollRectTransform.sizeDelta.x, 0, contentRectTransform.localPosition.z);
@@ -133,7 +133,7 @@ namespace ir.mirenor.appche2.Menu
             #region init pager
             // Added after Content is sized and positioned, so the pager starts from the chosen
             // page.
-            var pager = ((RectTransform)contentRectTransform).gameObject.AddComponent<PagerManager>();
+            var pager = contentRectTransform.gameObject.AddComponent<PagerManager>();
             pager.init(scrollRectTransform);
             #endregion init pager
 
