@@ -18,9 +18,9 @@ namespace ir.mirenor.appche2.MorePlugins {
         private TextMeshPro errorDesc;
         private RectTransform errorCircle;
 
-        public MoreOnliner(RectTransform scrollView) {
+        public MoreOnliner(RectTransform moreRectTransform) {
             //progress
-            progressRectTransform = scrollView.Find("Progress").GetComponent<RectTransform>();
+            progressRectTransform = moreRectTransform.Find("Progress").GetComponent<RectTransform>();
             progressLoading = progressRectTransform.Find("Loading").GetComponent<RectTransform>();
             progressError = progressRectTransform.Find("Error").GetComponent<RectTransform>();
             errorDesc = progressError.Find("Desc").GetComponent<TextMeshPro>();
@@ -114,9 +114,9 @@ namespace ir.mirenor.appche2.MorePlugins {
             scrollContent.sizeDelta = scrollView.sizeDelta;
             morePlace = scrollView.Find("More").GetComponent<RectTransform>();
             morePlace.gameObject.SetActive(false);
-            var pluginsPosition = morePlace.transform.localPosition;
-            pluginsPosition = new Vector3(pluginsPosition.x, pluginsPosition.y, -70);
-            morePlace.transform.localPosition = pluginsPosition;
+            var morePosition = morePlace.transform.localPosition;
+            morePosition = new Vector3(morePosition.x, morePosition.y, -70);
+            morePlace.transform.localPosition = morePosition;
             verticallScroller = scrollContent.gameObject.AddComponent<VerticallScroller>();
             verticallScroller.init(scrollView);
             samplePluginItem = scrollContent.Find("Item").GetComponent<RectTransform>();
