@@ -17,10 +17,10 @@ public class TurnOn : MonoBehaviour
     }
 
     public void startApp() {
-        Assembly appsassembly = readSrc(appcheManagerPath);
+        Assembly assembly = readSrc(appcheManagerPath);
         // GetType returns null if the type name is not in the loaded assembly, so the name must
         // match the module exactly.
-        gameObject.AddComponent(appsassembly.GetType("Main.Managers.AppcheManager.BaseManager"));
+        gameObject.AddComponent(assembly.GetType("Main.Managers.AppcheManager.BaseManager"));
     }
     
     public Assembly readSrc(string appPath) {

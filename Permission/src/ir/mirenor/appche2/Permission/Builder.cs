@@ -10,7 +10,7 @@ namespace ir.mirenor.appche2.Permission {
         private RectTransform bgRectTransform;
         private RectTransform dialogRectTransform;
         private RectTransform cancelRectTransform;
-        private RectTransform reportRectTransform;
+        private RectTransform requestRectTransform;
 
         private void Start() {
             permissionBuilder = this;
@@ -20,12 +20,12 @@ namespace ir.mirenor.appche2.Permission {
             bgRectTransform = permissionRectTransform.Find("Bg").GetComponent<RectTransform>();
             dialogRectTransform = permissionRectTransform.Find("Dialog").GetComponent<RectTransform>();
             cancelRectTransform = dialogRectTransform.Find("Footer/Cancel").GetComponent<RectTransform>();
-            reportRectTransform = dialogRectTransform.Find("Footer/Confirm").GetComponent<RectTransform>();
+            requestRectTransform = dialogRectTransform.Find("Footer/Confirm").GetComponent<RectTransform>();
 
             // Buttons get their click behaviour at runtime, so the prefab needs no handler
             // components.
             cancelRectTransform.gameObject.AddComponent<CancelClick>();
-            reportRectTransform.gameObject.AddComponent<RequestClick>();
+            requestRectTransform.gameObject.AddComponent<RequestClick>();
 
             // The background is only ever enlarged, never shrunk, so it keeps covering the page
             // when the scale is below 1.
