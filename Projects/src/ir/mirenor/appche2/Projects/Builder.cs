@@ -192,12 +192,12 @@ namespace ir.mirenor.appche2.Projects {
             float height = 0;
             float gap = 24;
             for (int i = 0; i < projectItems.Count; i++) {
-                RectTransform projectItems = this.projectItems[i];
+                RectTransform projectItem = projectItems[i];
                 // Row i sits below i+1 gaps and i rows. For example, with gap 24 and row height
                 // 100, row 2 has y = -(3*24 + 2*100) = -272.
-                ScreenManager.changeY(projectItems,-((i+1)*gap+i*sampleProjectRow.sizeDelta.y));
+                ScreenManager.changeY(projectItem,-((i+1)*gap+i*sampleProjectRow.sizeDelta.y));
                 // Centers each row horizontally inside the content width.
-                projectItems.anchoredPosition=new Vector2(scrollRoot.sizeDelta.x/2-sampleProjectRow.sizeDelta.x/2,projectItems.anchoredPosition.y);
+                projectItem.anchoredPosition=new Vector2(scrollRoot.sizeDelta.x/2-sampleProjectRow.sizeDelta.x/2,projectItem.anchoredPosition.y);
                 height += gap + sampleProjectRow.sizeDelta.y;
             }
 
