@@ -205,9 +205,6 @@ namespace ir.mirenor.appche2.Publish
                 copyRightPic.localScale = new Vector3(copyRightReverseScale, copyRightReverseScale, 1);
             }
 
-            // This value is computed but never applied to the rendered size.
-            float captureReverseScale = 1280f / captureContenTransform.sizeDelta.x;
-
             ScreenManager.changePivot(captureContenTransform, ScreenManager.ReadyPoints.TopLeft);
 
             captureContenGameObject.transform.localScale = new Vector3(1, 1, 1);
@@ -215,14 +212,12 @@ namespace ir.mirenor.appche2.Publish
             // framing this spot.
             captureContenGameObject.transform.position = new Vector3(5000, 0, 5000);
 
-            RectTransform captureTransform = (RectTransform)captureContenGameObject.transform;
-
             captureCamera.gameObject.SetActive(true);
             // An orthographic size of half the content height makes the camera view exactly as
             // tall as the page; for example, a height of 1280 gives 640.
-            captureCamera.orthographicSize = captureTransform.sizeDelta.y / 2;
+            captureCamera.orthographicSize = captureContenTransform.sizeDelta.y / 2;
 
-            Texture2D Image = RTImage(captureCamera, captureTransform);
+            Texture2D Image = RTImage(captureCamera, captureContenTransform);
 
             captureCamera.gameObject.SetActive(false);
 
