@@ -108,8 +108,8 @@ namespace ir.mirenor.appche2.Settings
 
             // The zoom shown is the first child's x scale, e.g. 1.25 is displayed as "1.3" in
             // Persian digits.
-            float bwidth= board.transform.GetChild(0).localScale.x;
-            zoomTextMeshPro.text = PersianManager.toPersian(bwidth.ToString("0.0"), true);
+            float zoom= board.transform.GetChild(0).localScale.x;
+            zoomTextMeshPro.text = PersianManager.toPersian(zoom.ToString("0.0"), true);
 
 
         }
