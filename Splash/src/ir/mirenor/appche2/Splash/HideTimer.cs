@@ -8,10 +8,10 @@ namespace ir.mirenor.appche2.Splash {
     {
         void Start()
         {
-            StartCoroutine(MyCoroutine());
+            StartCoroutine(showNextPage());
         }
 
-        private IEnumerator MyCoroutine()
+        private IEnumerator showNextPage()
         {
             var currentTime = Time.time;
             var timePass = Time.time - currentTime;
