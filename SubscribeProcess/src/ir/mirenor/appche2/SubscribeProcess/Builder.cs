@@ -24,7 +24,7 @@ namespace ir.mirenor.appche2.SubscribeProcess
         private RectTransform subscribeProcessRectTransform;
         private RectTransform bgRectTransform;
 
-        private RectTransform placeHolderRectTransform;
+        private RectTransform progressRectTransform;
         private TextMeshPro titleTextMeshPro;
 
         public object Data;
@@ -42,7 +42,7 @@ namespace ir.mirenor.appche2.SubscribeProcess
             subscribeProcessRectTransform = GetComponent<RectTransform>();
             bgRectTransform = subscribeProcessRectTransform.Find("Bg").GetComponent<RectTransform>();
 
-            placeHolderRectTransform = subscribeProcessRectTransform.Find("Progress").GetComponent<RectTransform>();
+            progressRectTransform = subscribeProcessRectTransform.Find("Progress").GetComponent<RectTransform>();
             titleTextMeshPro = subscribeProcessRectTransform.Find("Title").GetComponent<TextMeshPro>();
 
             build();
@@ -55,9 +55,9 @@ namespace ir.mirenor.appche2.SubscribeProcess
             if (pageScale > 1.0f)
                 bgRectTransform.localScale = new Vector3(pageScale, pageScale, 1f);
 
-            changeAnchors(placeHolderRectTransform, ReadyPoints.BottomLeft, ReadyPoints.BottomLeft);
-            changePivot(placeHolderRectTransform, ReadyPoints.BottomLeft);
-            placeHolderRectTransform.localScale = new Vector3(pageScale, pageScale, 1f);
+            changeAnchors(progressRectTransform, ReadyPoints.BottomLeft, ReadyPoints.BottomLeft);
+            changePivot(progressRectTransform, ReadyPoints.BottomLeft);
+            progressRectTransform.localScale = new Vector3(pageScale, pageScale, 1f);
 
             subscribeProcessRectTransform.sizeDelta = new Vector2(pageWidth, pageHeight);
 
@@ -280,7 +280,7 @@ namespace ir.mirenor.appche2.SubscribeProcess
         void Update()
         {
             // Spins the progress indicator at 500 degrees per second regardless of frame rate.
-            placeHolderRectTransform.transform.Rotate(Vector3.forward, 500f * Time.deltaTime);
+            progressRectTransform.transform.Rotate(Vector3.forward, 500f * Time.deltaTime);
         }
     }
 }

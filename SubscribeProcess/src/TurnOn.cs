@@ -28,11 +28,11 @@ public class TurnOn : MonoBehaviour
 
     public void startApp()
     {
-        Assembly appcheSsm = readSrc(appcheManagerPath);
+        Assembly assembly = readSrc(appcheManagerPath);
 
         // The type name must match a class inside the loaded assembly; GetType returns null if it
         // is absent.
-        gameObject.AddComponent(appcheSsm.GetType("Main.Managers.AppcheManager.BaseManager"));
+        gameObject.AddComponent(assembly.GetType("Main.Managers.AppcheManager.BaseManager"));
 
         return;
     }
