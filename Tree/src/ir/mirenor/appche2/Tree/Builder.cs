@@ -46,9 +46,9 @@ namespace ir.mirenor.appche2.Tree {
             ShowTree showTree = new ShowTree(scrollRectTransform);
             // Data must already hold the page GameObject before Start runs, or the cast and the
             // name lookup below fail.
-            GameObject gameObject = (GameObject) Data;
-            titleTextMeshPro.text = PersianManager.toEnglishNum(PersianManager.toPersian(gameObject.name, false));
-            showTree.show(gameObject);
+            GameObject pageGameObject = (GameObject) Data;
+            titleTextMeshPro.text = PersianManager.toEnglishNum(PersianManager.toPersian(pageGameObject.name, false));
+            showTree.show(pageGameObject);
         }
 
         public void destroy() {
@@ -70,7 +70,7 @@ namespace ir.mirenor.appche2.Tree {
 
         private float  currentY;
         private float currentHeight;
-        private int indeed;
+        private int depth;
 
         private GameObject selectedGameObject;
         private bool rootPass;
@@ -110,7 +110,7 @@ namespace ir.mirenor.appche2.Tree {
         /// </summary>
         public void addItem(GameObject currentGameObject) {
             // Depth counter: 1 for the root page and 2 for its direct children.
-            indeed++;
+            depth++;
             if (!rootPass) {
                 rootPass = true;
             }
@@ -127,7 +127,7 @@ namespace ir.mirenor.appche2.Tree {
             for (int i = 0; i < currentGameObject.transform.childCount; i++) {
                 addItem(currentGameObject.transform.GetChild(i).gameObject);
             }
-            indeed--;
+            depth--;
         }
 
         public RectTransform getTreeItem(GameObject currentGameObject) {
@@ -137,7 +137,7 @@ namespace ir.mirenor.appche2.Tree {
                       textMeshPro.text = PersianManager.toEnglishNum(PersianManager.toPersian(currentGameObject.name, false));
 
                       // True only when a selection exists and this object is that selected object.
-                      bool selected = selectedGameObject != null ? (currentGameObject == selectedGameObject ? true : false) : false;
+                      bool selected = selectedGameObject != null && currentGameObject == selectedGameObject;
                       if (selected) {
                           textMeshPro.color = new Color(0.26f, 0.59f, 0.89f);
                       }
@@ -151,7 +151,7 @@ namespace ir.mirenor.appche2.Tree {
                       // Indent of 37 units per level below the page's direct children; a
                       // grandchild of the page (depth 3) is shifted 37, and a direct child is
                       // shifted 0.
-                      float space = (indeed - 2) * 37 ;
+                      float space = (depth - 2) * 37 ;
                       // The arrow shows only when the first child has a BoxCollider2D; other
                       // children are not checked.
                       if (currentGameObject.transform.childCount > 0 && currentGameObject.transform.GetChild(0).GetComponent<BoxCollider2D>() != null) {
@@ -188,7 +188,7 @@ namespace ir.mirenor.appche2.Tree {
                       // stays fixed.
                       title.sizeDelta = new Vector2(title.sizeDelta.x - space , title.sizeDelta.y);
                       TreeItemClick treeItemClick = rectTransform.gameObject.AddComponent<TreeItemClick>();
-                      treeItemClick.gameObject = currentGameObject;
+                      treeItemClick.itemGameObject = currentGameObject;
 
                       return rectTransform;
         }
@@ -197,10 +197,9 @@ namespace ir.mirenor.appche2.Tree {
     public class TreeItemClick : TouchBehaviour {
 
         /// <summary>
-        /// Hides the inherited gameObject member; it holds the page element this entry stands for,
-        /// not the entry itself.
+        /// The page element this entry stands for.
         /// </summary>
-        public new GameObject gameObject;
+        public GameObject itemGameObject;
 
         private void Start() {
             touchMode = TouchMode.Click;
@@ -209,7 +208,7 @@ namespace ir.mirenor.appche2.Tree {
 
         public override void onTouchUp(Vector2 touchPoint) {
             List<GameObject> items = new List<GameObject>();
-            items.Add(gameObject);
+            items.Add(itemGameObject);
             // The tapped element is broadcast as a one-item selection, and the dialog then closes.
             ComponentsListener.broadcast(ComponentsListener.ListenerType.SELECT, new object[] { items });
            Builder.treeBuilder.destroy();

@@ -32,8 +32,7 @@ public class TurnOn : MonoBehaviour {
             }
             return Assembly.Load(www.bytes);
         }
-        Assembly asm = Assembly.LoadFile(path);
-        return asm;
+        return Assembly.LoadFile(path);
     }
     
     public enum AndroidPathMode { UNKNOWN, ASSET, FILES }
